@@ -146,7 +146,7 @@ public class GAnalytics : MonoBehaviour {
     public static void LogCharge(ChargeType type, string orderId) {
         /// 消費返金：20160821
         float returnRate = 0.08f;
-        if (DateTime.Now.CompareTo (new DateTime (2017, 4, 1, 0, 0, 0)) >= 0) {
+        if (System.DateTime.Now.CompareTo (new System.DateTime (2017, 4, 1, 0, 0, 0)) >= 0) {
             returnRate = 0.10f;
         }
 

@@ -37,7 +37,7 @@ public class PageMarkRoot : MonoBehaviour
 	/// </summary>
 	public void Setup(int nummax)
 	{
-		m_markMax = nummax;
+		m_markMax = Mathf.Max(nummax, 0);
 		m_markIndex = Mathf.Clamp(m_markIndex, 0, m_markMax - 1);
 		m_originalMarkON.SetActive(false);
 		m_originalMarkOFF.SetActive(false);

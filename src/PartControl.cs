@@ -227,7 +227,7 @@ public class PartControl : MonoBehaviour
 
 		// Timing covers part creation, SetupPart and ClearMemory, but not the fades. It is
 		// reported only when the component was created.
-		DateTime loadtime = DateTime.Now;
+		System.DateTime loadtime = System.DateTime.Now;
 		bool loadtimeFlag = false;
 
 		//生成パートの切り替え
@@ -268,7 +268,7 @@ public class PartControl : MonoBehaviour
 		yield return StartCoroutine(ClearMemory());
 
 		if (loadtimeFlag) {
-			TimeSpan ts = DateTime.Now - loadtime;
+			TimeSpan ts = System.DateTime.Now - loadtime;
 			GAnalytics.LogLoading(part, (long)ts.TotalMilliseconds);
 		}
 

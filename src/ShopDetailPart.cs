@@ -128,7 +128,7 @@ public class ShopDetailPart : PartBase
 
 	private void SettingObject()
 	{
-		DateTime now = System.DateTime.Now;
+		System.DateTime now = System.DateTime.Now;
 		GamePackData gppd = m_packList[m_gpIndex];
 		m_pmr.markIndex = m_gpIndex;
 
@@ -157,7 +157,7 @@ public class ShopDetailPart : PartBase
 			m_btnD.SetActive(false);
 			m_btnP.SetActive(false);
 			m_btnS.SetActive(true);
-			int nprice = gppd.GetGamePackPrice(DateTime.Now);
+			int nprice = gppd.GetGamePackPrice(System.DateTime.Now);
 			// セール中
 			if (gppd.GetGamePackMark(now) == GamePackMarkType.Sale)
 			{

@@ -325,7 +325,7 @@ public class ShopListRoot : MonoBehaviour {
 	/// and enable the item buttons.
 	/// </summary>
 	private void SetupShowObject( int gpIndex, PageSprData page, UIAtlas uiAtlas, GameObject bgFrame ){
-		DateTime now = System.DateTime.Now;
+		System.DateTime now = System.DateTime.Now;
 
 		//背景
 		Utility.setParent( bgFrame, page.goBgRoot.transform,false );

@@ -276,7 +276,7 @@ namespace pack6_item0
 			}
 			else
 			{
-				EventManager.TouchData touch = Input.GetTouch();
+				TouchData touch = Input.GetTouch();
 				if (touch.phase == TouchPhase.Began){
 					mTapBegin = true;
 
@@ -598,7 +598,7 @@ namespace pack6_item0
 			}
 			dataActiveColor.SetEnableList(0, ev1_anim1_ob);
 			// mResult is always 0..5 here, so one case above has set the object.
-			dataActiveColor.SetSpineObj(ev1_anim1_ob.GetComponent<Spine.Unity.SkeletonAnimation>());
+			dataActiveColor.SetSpineObj(ev1_anim1_ob.GetComponent<SkeletonAnimation>());
 			spineAnimActiveColor.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_start");
 
 			go.SendMessage("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);

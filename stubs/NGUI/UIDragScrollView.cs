@@ -1,0 +1,17 @@
+// Stand-in for NGUI's UIDragScrollView (NGUI widget library): dragging this object's collider drags the scroll view.
+using UnityEngine;
+
+public class UIDragScrollView : MonoBehaviour
+{
+	public UIScrollView scrollView;
+
+	void OnDrag(Vector2 delta)
+	{
+		if (!enabled) return;
+		if (scrollView == null)
+		{
+			for (Transform t = transform; t != null && scrollView == null; t = t.parent) scrollView = t.GetComponent<UIScrollView>();
+		}
+		if (scrollView != null) scrollView.Drag(delta);
+	}
+}

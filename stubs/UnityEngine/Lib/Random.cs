@@ -1,0 +1,25 @@
+// Stand-in for Unity's Random (engine stand-in): one seedable generator, so runs repeat exactly.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		private static System.Random s_rng = new System.Random(0);
+
+		public static void InitState(int seed) { s_rng = new System.Random(seed); }
+
+		// [0, 1], both ends included as Unity's.
+		public static float value { get { return (float)(s_rng.Next(0, 16777217) / 16777216.0); } }
+
+		// Max exclusive; equal bounds give min; reversed bounds give a value in (max, min].
+		public static int Range(int min, int max)
+		{
+			if (min == max) {
+				return min;
+			}
+			return min < max ? s_rng.Next(min, max) : min - s_rng.Next(0, min - max);
+		}
+
+		// Both ends included.
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+	}
+}
