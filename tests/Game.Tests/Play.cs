@@ -13,12 +13,18 @@ using Xunit;
 public sealed class Play : IDisposable
 {
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-	public readonly StaticServer Server = new StaticServer();
+	public readonly StaticServer Server = new StaticServer(Root());
 
 	public Play(bool online = true)
 	{
+		Host.DataRoot = Path.Combine(Root(), "src");
 		Server.Start();
 		Start(online);
+	}
+
+	static string Root([System.Runtime.CompilerServices.CallerFilePath] string here = "")
+	{
+		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", ".."));
 	}
 
 	/// <summary>Boots the scene on the same saved data, as a restart of the app.</summary>
@@ -88,6 +94,93 @@ public sealed class Play : IDisposable
 			}
 		}
 		return null;
+	}
+
+	/// <summary>From the start to Title, closing the notice page if it opened.</summary>
+	public void ToTitle()
+	{
+		UntilPart(ePart.Title);
+		if (Host.Find("UI Root/WebViewBack/BtnBack") != null) { Tap("UI Root/WebViewBack/BtnBack"); }
+	}
+
+	static T FindComponent<T>() where T : Component
+	{
+		foreach (GameObject r in Host.Roots) {
+			T[] found = r.GetComponentsInChildren<T>();
+			if (found.Length > 0) { return found[0]; }
+		}
+		return null;
+	}
+
+	static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+	}
+
+	static int Number(UISprite[] digits)
+	{
+		int v = 0;
+		for (int i = digits.Length - 1; i >= 0; i--) {
+			if (digits[i].gameObject.activeInHierarchy) { v = v * 10 + (digits[i].spriteName[digits[i].spriteName.Length - 1] - '0'); }
+		}
+		return v;
+	}
+
+	/// <summary>Answers the open arithmetic gate as a parent reads it off the screen (a wrong answer when asked).</summary>
+	public void AnswerGate(bool right = true)
+	{
+		DialogChildLock d = FindComponent<DialogChildLock>();
+		Assert.True(d != null && d.isOpen, "no open gate");
+		int a = Number((UISprite[])Field(d, "m_num1List")), b = Number((UISprite[])Field(d, "m_num2List"));
+		string op = ((UISprite)Field(d, "m_arithmetic")).spriteName;
+		int answer = op.EndsWith("plus") ? a + b : op.EndsWith("minus") ? a - b : a * b;
+		foreach (char c in (right ? answer : answer + 1).ToString()) { Tap("BtnNum" + c); }
+		Tap("BtnExec");
+	}
+
+	/// <summary>The store's product id of a charge type, as the shop asks for it.</summary>
+	public static string Sku(ChargeType ct)
+	{
+		return ((System.Collections.Generic.Dictionary<ChargeType, string>)Field(FindComponent<ShopScript>(), "m_id"))[ct];
+	}
+
+	/// <summary>Title, the pack list, a tap on the pack (locked: it leads to the shop).</summary>
+	public void TapPack(GamePackType pack)
+	{
+		ToTitle();
+		Tap("BtnStart");
+		UntilPart(ePart.GamePackList);
+		string spr = pack == GamePackType.N0_otamesi ? "gplist_list01" : "gplist_list07";
+		foreach (UISprite s in FindComponent<GamePackListRoot>().GetComponentsInChildren<UISprite>()) {
+			if (s.name == "sprBtn" && s.spriteName.StartsWith(spr) && s.transform.parent.gameObject.activeInHierarchy) {
+				Host.TouchDown(Host.ScreenPoint(s.transform.parent.gameObject));
+				Host.Frame();
+				Host.TouchUp();
+				return;
+			}
+		}
+		Assert.Fail("no button for " + pack);
+	}
+
+	/// <summary>Buys pack 6 in the shop behind the gate, the billing stand-in reporting the purchase as the test asks.</summary>
+	public void BuyColourPack()
+	{
+		TapPack(GamePackType.N6_color);
+		UntilPart(ePart.ShopList);
+		Prime31.GoogleIAB.ReportPurchase(Sku(ChargeType.Item_color));
+		Tap("BtnBuyC2");
+		AnswerGate();
+		Until(() => GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag && Input.enabled && !AssetBundleController.Instance.IsDownloading(AssetBundleID.Pack_6));
+		Host.Run(1f);
+	}
+
+	/// <summary>Buys pack 6 and plays its item k from the shop page.</summary>
+	public void PlayColourItem(int k)
+	{
+		BuyColourPack();
+		Tap("BtnItemC2_" + k);
+		UntilPart(ePart.GameMain);
+		Until(() => FindComponent<ActionGameCore>() != null && FindComponent<ActionGameCore>().gameObject.activeInHierarchy && Input.enabled);
 	}
 
 	public void Dispose()

@@ -77,7 +77,11 @@ namespace UnityEngine
 
 		internal static object New(Type t)
 		{
-			return t.IsValueType ? Activator.CreateInstance(t) : Activator.CreateInstance(t, true);
+			// Like Unity's serializer, a class with no parameterless constructor is made without one.
+			if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) {
+				return Activator.CreateInstance(t, true);
+			}
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		// ---- Instantiate ----

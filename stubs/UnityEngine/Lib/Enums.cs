@@ -1,4 +1,4 @@
-// Stand-in for Unity's input, language, platform and texture enums and the Touch struct (engine stand-in).
+// Stand-in for Unity's input, language, network and texture enums and the Touch struct (engine stand-in).
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -27,12 +27,6 @@ namespace UnityEngine
 		Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
 		Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
 		ChineseTraditional, Unknown
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
