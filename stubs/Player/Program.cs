@@ -11,7 +11,7 @@ using GameServer;
 public static class Program
 {
 	const float Dt = 1f / 30f;
-	const int SettleFrames = 30, MaxFrames = 900;
+	const int SettleFrames = 45, MaxFrames = 900;
 
 	static string m_lastPart, m_lastDialogs = "dialogs: none", m_lastWebView = "webview: closed";
 	static int m_errorCount, m_analyticsCount;
@@ -19,6 +19,7 @@ public static class Program
 	static List<GameObject> m_active = new List<GameObject>();
 	static Dictionary<AudioSource, AudioClip> m_playing = new Dictionary<AudioSource, AudioClip>();
 	static List<string> m_sounds = new List<string>();
+	static HashSet<AudioSource> m_muted = new HashSet<AudioSource>();
 
 	public static int Main(string[] args)
 	{
@@ -154,10 +155,12 @@ public static class Program
 					continue;
 				}
 				AudioClip prev;
-				if (!m_playing.TryGetValue(src, out prev) || prev != src.clip) {
-					m_sounds.Add("sound: " + src.clip.name + " (" + go.name + ")");
+				bool muted = src.volume <= 0f, started = !m_playing.TryGetValue(src, out prev) || prev != src.clip;
+				if (started || muted != m_muted.Contains(src)) {
+					m_sounds.Add("sound: " + src.clip.name + " (" + go.name + ")" + (muted ? " muted" : started ? "" : " unmuted"));
 				}
 				playing[src] = src.clip;
+				if (muted) { m_muted.Add(src); } else { m_muted.Remove(src); }
 			}
 		}
 		m_playing = playing;
@@ -182,7 +185,7 @@ public static class Program
 		for (int i = 0; i < MaxFrames && still < SettleFrames && !m_quit; i++) {
 			Step();
 			string s = Snapshot();
-			if (s == last && !HostNetwork.Busy) {
+			if (s == last && !HostNetwork.Busy && !(PartControl.Instance != null && PartControl.Instance.isFadeFlag)) {
 				still++;
 			} else {
 				still = 0;
@@ -235,6 +238,10 @@ public static class Program
 				if (w != null) {
 					Color col = w.color;
 					sb.Append(' ').Append(w.alpha).Append(',').Append(col.r).Append(',').Append(col.g).Append(',').Append(col.b).Append(',').Append(col.a);
+				}
+				SkeletonAnimation sa = c as SkeletonAnimation;
+				if (sa != null && sa.state != null && sa.state.GetCurrent(0) != null && !sa.state.GetCurrent(0).Loop) {
+					sb.Append(' ').Append(sa.state.GetCurrent(0).Time);
 				}
 				UIPanel pn = c as UIPanel;
 				if (pn != null) {

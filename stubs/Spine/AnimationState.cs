@@ -27,6 +27,8 @@ namespace Spine
 		internal float delay;
 		internal float time;
 
+		public float Time { get { return time; } }
+
 		internal TrackEntry(Animation animation, bool loop)
 		{
 			Animation = animation;
@@ -51,6 +53,11 @@ namespace Spine
 		public AnimationState(SkeletonDataAsset data)
 		{
 			m_data = data;
+		}
+
+		public TrackEntry GetCurrent(int trackIndex)
+		{
+			return trackIndex < m_tracks.Count ? m_tracks[trackIndex] : null;
 		}
 
 		// Plays the animation now; the current entry ends and anything queued after it is dropped.

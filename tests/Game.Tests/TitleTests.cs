@@ -4,6 +4,11 @@ using Xunit;
 /// <summary>The start: Logo, Title and the ways out of Title.</summary>
 public class TitleTests
 {
+	static UniWebView WebView()
+	{
+		return Object.FindObjectOfType<UniWebView>();
+	}
+
 	[Fact]
 	public void BootsThroughLogoToTitle()
 	{
@@ -13,6 +18,54 @@ public class TitleTests
 			p.Until(() => p.Part == ePart.Title);
 			// The logo's 2 s animation, then 1 s fade-in and 1 s hold of the cp2 sprite.
 			Assert.True(Time.time - start >= 4f, "Title came after " + (Time.time - start) + " s");
+		}
+	}
+
+	[Fact]
+	public void StartLeadsToThePackListAndMenuNeedsAThreeSecondHold()
+	{
+		using (Play p = new Play()) {
+			p.ToTitle();
+			p.Tap("BtnMenu");
+			p.Hold("BtnExec", 1f);
+			Host.Run(1f);
+			Assert.Equal(ePart.Title, p.Part);
+			p.Hold("BtnExec", 3.5f);
+			p.UntilPart(ePart.Menu);
+			p.Tap("BtnHome");
+			p.UntilPart(ePart.Title);
+			p.Tap("BtnStart");
+			p.UntilPart(ePart.GamePackList);
+		}
+	}
+
+	[Fact]
+	public void BackKeyAsksAndConfirmQuits()
+	{
+		using (Play p = new Play()) {
+			p.ToTitle();
+			p.Back();
+			p.Tap("Close_Button");
+			Host.Run(1f);
+			Assert.False(Host.QuitRequested);
+			p.Back();
+			p.Tap("ConfirmButton");
+			Assert.True(Host.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void ANewerNoticeOpensOnceThenNotAgain()
+	{
+		using (Play p = new Play()) {
+			p.UntilPart(ePart.Title);
+			Assert.Equal("http://www.publisher.example/apps/game/oshirase/news.html", WebView().url);
+			Assert.Equal(WebView().url, PlayerPrefs.GetString("Oshirase_top_url", ""));
+			p.Tap("UI Root/WebViewBack/BtnBack");
+			Assert.True(WebView() == null);
+			p.Start();
+			p.UntilPart(ePart.Title);
+			Assert.True(WebView() == null);
 		}
 	}
 }
