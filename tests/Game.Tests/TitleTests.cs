@@ -68,4 +68,16 @@ public class TitleTests
 			Assert.True(WebView() == null);
 		}
 	}
+
+	[Fact]
+	public void APackLinkInTheNoticeOpensThatPacksShopDetail()
+	{
+		using (Play p = new Play()) {
+			p.UntilPart(ePart.Title);
+			UniWebView.FollowLink("http://www.publisher.example/apps/game/shop/color.html");
+			p.UntilPart(ePart.ShopDetail);
+			Assert.Equal((int)GamePackType.N6_color, GlobalGameData.Instance.GetWorkParamInt("Shop_GamePack_Type"));
+			Assert.Contains(GoogleAnalyticsV4.instance.calls, c => c.Contains("Popup Link"));
+		}
+	}
 }
