@@ -237,6 +237,7 @@ public class ShopScript : MonoBehaviour
 	public void ChargeItemError()
 	{
 		m_error = true;
+		EndRoading();
 	}
 
 	IEnumerator scer()

@@ -4,6 +4,8 @@ using Xunit;
 /// <summary>The pack list, the shop, the gate, purchase, restore and download.</summary>
 public class ShopTests
 {
+	const string ColourPage = "http://www.publisher.example/apps/game/shop/color.html";
+
 	[Fact]
 	public void ReportedPurchaseUnlocksSavesAndCachesThePack()
 	{
@@ -15,5 +17,291 @@ public class ShopTests
 			p.UntilPart(ePart.Title);
 			Assert.True(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag);
 		}
+	}
+
+	[Fact]
+	public void PackListStartsTheTrialAndSendsTheLockedPackToItsShopPage()
+	{
+		using (Play p = new Play()) {
+			p.TapPack(GamePackType.N6_color);
+			p.UntilPart(ePart.ShopList);
+			Assert.Equal("packname_n6", FrameOnScreen());
+			p.Tap("BtnBack");
+			p.UntilPart(ePart.GamePackList);
+			Assert.True(PackButton(GamePackType.N6_color).transform.Find("sprLock").gameObject.activeSelf);
+			Assert.False(PackButton(GamePackType.N0_otamesi).transform.Find("sprLock").gameObject.activeSelf);
+			p.Back();
+			p.UntilPart(ePart.Title);
+			p.TapPack(GamePackType.N0_otamesi);
+			p.UntilPart(ePart.GameMain);
+		}
+	}
+
+	[Fact]
+	public void FavouritesButtonSaysThereAreNoneOrPlaysTheNewest()
+	{
+		using (Play p = new Play()) {
+			p.ToTitle();
+			p.Tap("BtnStart");
+			p.UntilPart(ePart.GamePackList);
+			p.Tap("BtnFavoriteOFF");
+			Assert.Equal(MessageResource.Instance.getMessage(2050), p.DialogText());
+			p.Tap("BtnYes");
+			Assert.Null(p.DialogText());
+			// An earlier session saved both trial items as favourites, the second one later.
+			SaveFavourite(0, new System.DateTime(2020, 5, 1, 10, 0, 0));
+			SaveFavourite(1, new System.DateTime(2021, 5, 1, 10, 0, 0));
+			p.Start();
+			p.ToTitle();
+			p.Tap("BtnStart");
+			p.UntilPart(ePart.GamePackList);
+			p.Tap("BtnFavoriteON");
+			p.UntilPart(ePart.GameMain);
+			Assert.Equal((int)GamePackType.N0_otamesi, GlobalGameData.Instance.GetWorkParamInt("Select_GamePack_Type"));
+			Assert.Equal(1, GlobalGameData.Instance.GetWorkParamInt("Select_GamePack_Item"));
+		}
+	}
+
+	[Fact]
+	public void AWrongGateAnswerKeepsTheGateOpenAndARightOneStartsThePurchase()
+	{
+		using (Play p = new Play()) {
+			p.TapPack(GamePackType.N6_color);
+			p.UntilPart(ePart.ShopList);
+			p.Tap("BtnBuyC2");
+			p.AnswerGate(false);
+			DialogChildLock gate = Object.FindObjectOfType<DialogChildLock>();
+			Assert.True(gate.isOpen);
+			Assert.NotNull(Host.Find("Batsu"));
+			Assert.Equal(GlobalGameData.ChargeState.None, GlobalGameData.Instance.LoadChargeState(ChargeType.Item_color));
+			p.Tap("BtnClear");
+			p.AnswerGate(true);
+			Assert.False(gate.isOpen);
+			// The store was asked for the pack (it answered unpaid; a later restore completes a started purchase).
+			Assert.Equal(GlobalGameData.ChargeState.Start, GlobalGameData.Instance.LoadChargeState(ChargeType.Item_color));
+		}
+	}
+
+	[Fact]
+	public void AnUnpaidPurchaseOnTheDetailPageLeavesThePackLockedAndInputOn()
+	{
+		using (Play p = new Play()) {
+			ToDetailPage(p);
+			Assert.Equal(360, Number(Detail("BtnShop/kakaku_normal/num1"), Detail("BtnShop/kakaku_normal/num10"), Detail("BtnShop/kakaku_normal/num100")));
+			p.Tap("BtnShop");
+			Assert.Null(Url());
+			p.AnswerGate();
+			p.Until(() => Input.enabled && !TransactionFade.Instance.isFadeEnable && Url() == ColourPage);
+			Assert.NotNull(Detail("BtnShop"));
+			Assert.False(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag);
+			Assert.Equal(0, PlayerPrefs.GetInt("ChargeItem_Item_color", 0));
+			p.Tap("BtnBack");
+			p.UntilPart(ePart.ShopList);
+		}
+	}
+
+	[Fact]
+	public void RestoreFindsNothingThenUnlocksTheOwnedPack()
+	{
+		using (Play p = new Play()) {
+			p.TapPack(GamePackType.N6_color);
+			p.UntilPart(ePart.ShopList);
+			p.Tap("BtnRestore");
+			p.AnswerGate();
+			p.Until(() => Input.enabled && !TransactionFade.Instance.isFadeEnable);
+			Host.Run(1f);
+			Assert.NotNull(OnScreen("BtnBuy"));
+			Prime31.GoogleIAB.ReportOwned(Play.Sku(ChargeType.Item_color));
+			p.Tap("BtnRestore");
+			p.AnswerGate();
+			p.Until(() => OnScreen("BtnBuy") == null && Input.enabled && !TransactionFade.Instance.isFadeEnable);
+			Assert.True(OnScreen("BtnItem").GetComponent<UIButton>().isEnabled);
+			Assert.Equal(1, PlayerPrefs.GetInt("ChargeItem_Item_color", 0));
+		}
+	}
+
+	[Fact]
+	public void ABoughtPackWhoseDownloadFailedDownloadsFromItsDetailPage()
+	{
+		using (Play p = new Play()) {
+			ToDetailPage(p);
+			Prime31.GoogleIAB.ReportPurchase(Play.Sku(ChargeType.Item_color));
+			Host.SetHosts("");	// offline: the purchase goes through, its download fails
+			p.Tap("BtnShop");
+			p.AnswerGate();
+			p.Until(() => Input.enabled && !TransactionFade.Instance.isFadeEnable && Url() == ColourPage);
+			Assert.True(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag);
+			Assert.NotNull(Detail("BtnDownLoad"));
+			Host.SetHosts(Hosts(p));
+			Seen bar = Object.FindObjectOfType<TransactionFade>().gameObject.AddComponent<Seen>();
+			bar.target = Object.FindObjectOfType<TransactionFade>().transform.Find("TransactionPanel/Progress").gameObject;
+			p.Tap("BtnDownLoad");
+			p.AnswerGate();
+			p.Until(() => Detail("BtnPurchased") != null && Input.enabled && Url() == ColourPage);
+			Assert.True(bar.seen);
+			Assert.True(AssetBundleController.Instance.IsCached(AssetBundleID.Pack_6));
+		}
+	}
+
+	[Fact]
+	public void ShopFromTheGamePagesThroughPacksAndTheDetailPageFollowsThePack()
+	{
+		using (Play p = new Play()) {
+			p.TapPack(GamePackType.N0_otamesi);
+			p.UntilPart(ePart.GameMain);
+			p.Tap("BtnSelect");
+			p.UntilPart(ePart.ShopList);
+			ShopListRoot shop = Object.FindObjectOfType<ShopListRoot>();
+			PageMarkRoot mark = shop.GetComponentInChildren<PageMarkRoot>();
+			Assert.Equal("packname_n0", FrameOnScreen());
+			Assert.True(OnScreen("BtnItem").GetComponent<UIButton>().isEnabled);
+			p.Tap("BtnR");
+			p.Until(() => !shop.IsMovePage() && Input.enabled);
+			Assert.Equal("packname_n6", FrameOnScreen());
+			Assert.Equal(1, mark.markIndex);
+			Assert.Equal(360, Number(OnScreen("BtnBuy").transform.Find("normal").GetComponentsInChildren<UISprite>()));
+			p.Tap(OnScreen("BtnDetail").name);
+			p.UntilPart(ePart.ShopDetail);
+			Assert.Equal(ColourPage, Url());
+			p.Tap("BtnBack");
+			p.UntilPart(ePart.ShopList);
+			Assert.Equal("packname_n6", FrameOnScreen());
+			p.Tap("BtnL");
+			p.Until(() => !Object.FindObjectOfType<ShopListRoot>().IsMovePage() && Input.enabled);
+			Assert.Equal("packname_n0", FrameOnScreen());
+			p.Tap("BtnBack");
+			p.UntilPart(ePart.GameMain);
+		}
+	}
+
+	[Fact]
+	public void ASaleShowsItsMarkEndDateAndBothPrices()
+	{
+		using (Play p = new Play()) {
+			// The server's pack data puts the pack on sale for 240 until 'end'.
+			System.DateTime end = System.DateTime.Now.AddDays(20);
+			string text = System.IO.File.ReadAllText(System.IO.Path.Combine(Host.DataRoot, "..", "stubs", "Server", "www", "gamepackinfo.txt"));
+			string window = "\"dtSaleStart\":{\"time\":\"" + System.DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "\"},\"dtSaleEnd\":{\"time\":\"" + end.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "\"},\"price\":360,\"salePrice\":240";
+			p.Server.Overrides["gamepackinfo.txt"] = (System.Text.Encoding.UTF8.GetBytes(text.Replace("\"dtSaleStart\":{\"time\":\"\"},\"dtSaleEnd\":{\"time\":\"\"},\"price\":360,\"salePrice\":0", window)), System.DateTime.UtcNow);
+			p.Start();
+			p.ToTitle();
+			p.Tap("BtnStart");
+			p.UntilPart(ePart.GamePackList);
+			GameObject pack = PackButton(GamePackType.N6_color);
+			Assert.Equal("gplist_mark_sale", pack.transform.Find("sprMark").GetComponent<UISprite>().spriteName);
+			Assert.True(pack.transform.Find("sprMark").gameObject.activeSelf);
+			Host.TouchDown(Host.ScreenPoint(pack));
+			Host.Frame();
+			Host.TouchUp();
+			p.UntilPart(ePart.ShopList);
+			GameObject buy = OnScreen("BtnBuy");
+			Transform sale = buy.transform.parent.Find("sale");
+			Assert.True(sale.gameObject.activeSelf);
+			Assert.Equal(end.Month, Number(sale.Find("month").GetComponentsInChildren<UISprite>()));
+			Assert.Equal(end.Day, Number(sale.Find("day").GetComponentsInChildren<UISprite>()));
+			Assert.Equal("shoplist_con_arrow", buy.GetComponent<UISprite>().spriteName);
+			Assert.Equal(240, Number(buy.transform.Find("price").GetComponentsInChildren<UISprite>()));
+			Assert.Equal(360, Number(buy.transform.Find("sale").GetComponentsInChildren<UISprite>()));
+			p.Tap(OnScreen("BtnDetail").name);
+			p.UntilPart(ePart.ShopDetail);
+			Assert.NotNull(Detail("BtnShop/sale"));
+			Assert.Equal(240, Number(Detail("BtnShop/kakaku/num1"), Detail("BtnShop/kakaku/num10"), Detail("BtnShop/kakaku/num100")));
+			Assert.Equal(360, Number(Detail("BtnShop/sale_kakaku/num1"), Detail("BtnShop/sale_kakaku/num10"), Detail("BtnShop/sale_kakaku/num100")));
+		}
+	}
+
+	/// <summary>Records whether the target was ever shown (a bar that is up only while a download runs).</summary>
+	class Seen : MonoBehaviour
+	{
+		public GameObject target;
+		public bool seen;
+
+		void LateUpdate()
+		{
+			seen |= target.activeInHierarchy;
+		}
+	}
+
+	static void ToDetailPage(Play p)
+	{
+		p.TapPack(GamePackType.N6_color);
+		p.UntilPart(ePart.ShopList);
+		p.Tap("BtnDetailC2");
+		p.UntilPart(ePart.ShopDetail);
+		Assert.Equal(ColourPage, Url());
+	}
+
+	/// <summary>An active object of the detail page, by its path in the page's panel.</summary>
+	static GameObject Detail(string path)
+	{
+		return Host.Find("UI Root/ShopDetailPart/ShopDetailUIPanel(Clone)/" + path);
+	}
+
+	static string Hosts(Play p)
+	{
+		string addr = "127.0.0.1:" + p.Server.Port;
+		return "www.publisher.example=" + addr + ",www.content.example=" + addr;
+	}
+
+	static string Url()
+	{
+		UniWebView w = Object.FindObjectOfType<UniWebView>();
+		return w == null ? null : w.url;
+	}
+
+	static void SaveFavourite(int item, System.DateTime date)
+	{
+		PlayerPrefs.SetInt("GPD_N0_otamesi_" + item + "_favoriteFlag", 1);
+		PlayerPrefs.SetString("GPD_N0_otamesi_" + item + "_favoriteDate", new DateTime(date).ToString());
+		PlayerPrefs.Save();
+	}
+
+	/// <summary>The pack's button on the pack list, found by its picture.</summary>
+	static GameObject PackButton(GamePackType pack)
+	{
+		string spr = pack == GamePackType.N0_otamesi ? "gplist_list01" : "gplist_list07";
+		foreach (UISprite s in Object.FindObjectOfType<GamePackListRoot>().GetComponentsInChildren<UISprite>()) {
+			if (s.name == "sprBtn" && s.spriteName.StartsWith(spr)) { return s.transform.parent.gameObject; }
+		}
+		return null;
+	}
+
+	static bool IsOnScreen(GameObject go)
+	{
+		float x = Host.ScreenPoint(go).x;
+		return x >= 0 && x <= Screen.width;
+	}
+
+	/// <summary>The shop page's button on screen whose name starts so (the pages beside it carry the same buttons).</summary>
+	static GameObject OnScreen(string prefix)
+	{
+		foreach (UIButton b in Object.FindObjectOfType<ShopListRoot>().GetComponentsInChildren<UIButton>()) {
+			if (b.name.StartsWith(prefix) && IsOnScreen(b.gameObject)) { return b.gameObject; }
+		}
+		return null;
+	}
+
+	/// <summary>The sprite of the pack-name frame of the shop page on screen.</summary>
+	static string FrameOnScreen()
+	{
+		foreach (UISprite s in Object.FindObjectOfType<ShopListRoot>().GetComponentsInChildren<UISprite>()) {
+			if (s.name.StartsWith("PackName_") && IsOnScreen(s.gameObject)) { return s.spriteName; }
+		}
+		return null;
+	}
+
+	/// <summary>The number shown by digit sprites (..._0 to ..._9), lowest digit first; hidden digits are left out.</summary>
+	static int Number(params UISprite[] digits)
+	{
+		int v = 0;
+		for (int i = digits.Length - 1; i >= 0; i--) {
+			if (digits[i] != null && digits[i].gameObject.activeInHierarchy) { v = v * 10 + (digits[i].spriteName[digits[i].spriteName.Length - 1] - '0'); }
+		}
+		return v;
+	}
+
+	static int Number(params GameObject[] digits)
+	{
+		return Number(System.Array.ConvertAll(digits, d => d == null ? null : d.GetComponent<UISprite>()));
 	}
 }
