@@ -13,12 +13,9 @@ public class DollTests
 	readonly List<string> m_anims = new List<string>();
 	readonly List<eSoundID> m_voices = new List<eSoundID>();
 
-	// The doll's current animation (track 0), null when it shows none.
 	static string Anim()
 	{
-		SkeletonAnimation sa = Host.Find("Doll").GetComponent<SkeletonAnimation>();
-		Spine.TrackEntry e = sa.state.GetCurrent(0);
-		return e == null ? null : e.Animation.Name;
+		return Play.Anim(Host.Find("Doll"));
 	}
 
 	static bool VoicePlaying(eSoundID id)

@@ -144,6 +144,13 @@ public sealed class Play : IDisposable
 		return ((System.Collections.Generic.Dictionary<ChargeType, string>)Field(FindComponent<ShopScript>(), "m_id"))[ct];
 	}
 
+	/// <summary>The animation an active skeleton shows on track 0, or null.</summary>
+	public static string Anim(GameObject go)
+	{
+		Spine.TrackEntry e = go.activeInHierarchy ? go.GetComponent<SkeletonAnimation>().state.GetCurrent(0) : null;
+		return e == null ? null : e.Animation.Name;
+	}
+
 	/// <summary>Title, the pack list, a tap on the pack (locked: it leads to the shop).</summary>
 	public void TapPack(GamePackType pack)
 	{
