@@ -73,7 +73,12 @@ public static class Program
 				Console.WriteLine("no active object: " + name);
 				return false;
 			}
-			Host.TouchDown(Host.ScreenPoint(go));
+			Vector2 at = Host.ScreenPoint(go);
+			if (at.x < 0 || at.y < 0 || at.x > Screen.width || at.y > Screen.height) {
+				Console.WriteLine("not on screen: " + name);
+				return false;
+			}
+			Host.TouchDown(at);
 			Frames(Math.Max(sec, Dt));
 			Host.TouchUp();
 			return true;
@@ -336,7 +341,7 @@ public static class Program
 				Console.WriteLine("label " + p + " \"" + (l.text ?? "").Replace("\n", "\\n") + "\"");
 			}
 			UISprite s = go.GetComponent<UISprite>();
-			if (s != null && s.enabled && b == null && !string.IsNullOrEmpty(s.spriteName)) {
+			if (s != null && s.enabled && !string.IsNullOrEmpty(s.spriteName)) {
 				Console.WriteLine("sprite " + p + " " + s.spriteName);
 			}
 		}
