@@ -177,7 +177,8 @@ public sealed class Play : IDisposable
 		Prime31.GoogleIAB.ReportPurchase(Sku(ChargeType.Item_color));
 		Tap("BtnBuyC2");
 		AnswerGate();
-		Until(() => GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag && Input.enabled && !AssetBundleController.Instance.IsDownloading(AssetBundleID.Pack_6));
+		Until(() => GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag && AssetBundleController.Instance.IsCached(AssetBundleID.Pack_6)
+			&& !AssetBundleController.Instance.IsDownloading(AssetBundleID.Pack_6) && Input.enabled);
 		Host.Run(1f);
 	}
 
@@ -185,6 +186,7 @@ public sealed class Play : IDisposable
 	public void PlayColourItem(int k)
 	{
 		BuyColourPack();
+		Until(() => Host.Find("BtnItemC2_" + k) != null && Host.Find("BtnItemC2_" + k).GetComponent<UIButton>().isEnabled && Input.enabled);
 		Tap("BtnItemC2_" + k);
 		UntilPart(ePart.GameMain);
 		Until(() => FindComponent<ActionGameCore>() != null && FindComponent<ActionGameCore>().gameObject.activeInHierarchy && Input.enabled);
