@@ -61,6 +61,8 @@ public class TitleTests
 			p.UntilPart(ePart.Title);
 			Assert.Equal("http://www.publisher.example/apps/game/oshirase/news.html", WebView().url);
 			Assert.Equal(WebView().url, PlayerPrefs.GetString("Oshirase_top_url", ""));
+			Assert.Equal(System.IO.File.GetLastWriteTimeUtc(System.IO.Path.Combine(Host.DataRoot, "..", "stubs", "Server", "www", "oshirasetop.txt")).ToString("R"),
+				PlayerPrefs.GetString("Net_Url_LastDate_OshiraseTop", ""));
 			p.Tap("UI Root/WebViewBack/BtnBack");
 			Assert.True(WebView() == null);
 			p.Start();
