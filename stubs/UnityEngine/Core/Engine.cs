@@ -481,8 +481,9 @@ namespace UnityEngine
 
 		internal static void Frame()
 		{
+			// While a download runs, a frame takes its real time, so the game's time-outs are real ones.
 			if (HostNetwork.Busy) {
-				Thread.Sleep(5);
+				Thread.Sleep((int)(Time.deltaTime * 1000));
 			}
 			Time.Advance();
 			Input.NextFrame();
