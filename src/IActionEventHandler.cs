@@ -1,11 +1,6 @@
-using System.Collections;
-
 /// <summary>
-/// An action event that a game step runs: OnExecEvent plays it, isEvent is true while it runs.
+/// An action event that a game step runs. ActionEventBase implements it; nothing calls through it.
 /// </summary>
 public interface IActionEventHandler
 {
-	bool isEvent { get; }
-	bool isWaitEnd { get; }
-	IEnumerator OnExecEvent(ActionGameCoreStep agcStep);
 }

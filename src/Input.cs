@@ -7,20 +7,14 @@ using UnityEngine;
 /// </summary>
 public static class Input
 {
-	private static bool m_enabled = true;
-
 	/// <summary>
 	/// The lock is a plain flag: the last writer wins, and ClearEnable always unlocks.
 	/// </summary>
-	public static bool enabled
-	{
-		get { return m_enabled; }
-		set { m_enabled = value; }
-	}
+	public static bool enabled = true;
 
 	public static void ClearEnable()
 	{
-		m_enabled = true;
+		enabled = true;
 	}
 
 	/// <summary>

@@ -22,7 +22,7 @@ public class PageMarkRoot : MonoBehaviour
 			return m_markIndex;
 		}
 		set {
-			// Clamped to 0..m_markMax - 1; if m_markMax is 0 or less the upper bound is negative
+			// Clamped to 0..m_markMax - 1; if m_markMax is 0 the upper bound is negative
 			// and Clamp returns it, so the index can become -1.
 			m_markIndex = Mathf.Clamp(value, 0, m_markMax - 1);
 		}

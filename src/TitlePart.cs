@@ -134,7 +134,7 @@ public class TitlePart : PartBase
 
 		Debug.Log("TitlePart:Oshirase New");
 		WebViewController.Instance.SetOnLoadBegin(WV_OnLoadBeginNew);
-		WebViewController.Instance.OpenWebView2(UrlType.OshiraseNew, 760, 570);
+		WebViewController.Instance.OpenWebView(UrlType.OshiraseNew, 760, 570);
 		GlobalGameData.SaveOshiraseViewDate();
 	}
 

@@ -35,10 +35,7 @@ public static class Utility
 	/// </summary>
 	public static void ChgTransformParent(GameObject obj, GameObject parent)
 	{
-		obj.transform.SetParent(parent.transform, false);
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localRotation = Quaternion.identity;
-		obj.transform.localScale = Vector3.one;
+		setParent(obj, parent.transform, true);
 		obj.layer = parent.layer;
 	}
 
@@ -61,9 +58,8 @@ public static class Utility
 		foreach (UIButton btn in buttons) {
 			UIButtonMessage msg = btn.gameObject.GetComponent<UIButtonMessage>();
 			UIButtonRepeatMessage repeatMsg = btn.gameObject.GetComponent<UIButtonRepeatMessage>();
-			UIButtonLongPressedMessage lpMsg = btn.gameObject.GetComponent<UIButtonLongPressedMessage>();
 
-			if (msg == null && repeatMsg == null && lpMsg == null) {
+			if (msg == null && repeatMsg == null) {
 				msg = btn.gameObject.AddComponent<UIButtonMessage>();
 				msg.target = target;
 				msg.trigger = UIButtonMessage.Trigger.OnClick;
@@ -78,10 +74,6 @@ public static class Utility
 			if (repeatMsg != null && repeatMsg.target == null) {
 				repeatMsg.target = target;
 				repeatMsg.functionName = functionName;
-			}
-			if (lpMsg != null && lpMsg.target == null) {
-				lpMsg.target = target;
-				lpMsg.functionName = functionName;
 			}
 		}
 	}

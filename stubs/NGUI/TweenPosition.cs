@@ -6,7 +6,7 @@ public class TweenPosition : UITweener
 	public Vector3 from = Vector3.zero;
 	public Vector3 to = Vector3.zero;
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		transform.localPosition = Vector3.Lerp(from, to, factor);
 	}

@@ -1,10 +1,8 @@
-// Stand-in for NGUI's UIButton (NGUI widget library): a button that is enabled through its collider and names its normal sprite.
+// Stand-in for NGUI's UIButton (NGUI widget library): a button that is enabled through its collider; its normal sprite is its UISprite's.
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	[SerializeField] private string mNormalSprite;
-
 	/// <summary>
 	/// A disabled button has its collider switched off, so UICamera no longer finds it under a touch.
 	/// </summary>
@@ -12,39 +10,24 @@ public class UIButton : MonoBehaviour
 	{
 		get
 		{
-			if (!enabled) return false;
 			Collider c = GetComponent<Collider>();
-			if (c != null) return c.enabled;
-			Collider2D c2 = GetComponent<Collider2D>();
-			return c2 != null && c2.enabled;
+			return enabled && c != null && c.enabled;
 		}
 		set
 		{
 			Collider c = GetComponent<Collider>();
-			Collider2D c2 = GetComponent<Collider2D>();
 			if (c != null) c.enabled = value;
-			else if (c2 != null) c2.enabled = value;
 			else enabled = value;
 		}
 	}
 
 	/// <summary>
-	/// The sprite name shown in the normal state; setting it changes this object's UISprite.
+	/// The sprite name shown in the normal state: it becomes this object's UISprite's.
 	/// </summary>
 	public string normalSprite
 	{
-		get
-		{
-			if (mNormalSprite == null)
-			{
-				UISprite sp = GetComponent<UISprite>();
-				if (sp != null) mNormalSprite = sp.spriteName;
-			}
-			return mNormalSprite;
-		}
 		set
 		{
-			mNormalSprite = value;
 			UISprite sp = GetComponent<UISprite>();
 			if (sp != null) sp.spriteName = value;
 		}

@@ -7,7 +7,6 @@ public class UIButtonMessage : MonoBehaviour
 	{
 		OnClick,
 		OnPress,
-		OnRelease,
 	}
 
 	public GameObject target;
@@ -21,7 +20,7 @@ public class UIButtonMessage : MonoBehaviour
 
 	void OnPress(bool isPressed)
 	{
-		if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send();
+		if (enabled && isPressed && trigger == Trigger.OnPress) Send();
 	}
 
 	private void Send()

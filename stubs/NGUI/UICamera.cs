@@ -102,7 +102,6 @@ public class UICamera : MonoBehaviour
 	private static GameObject Raycast(Vector2 screen)
 	{
 		Collider[] cols = Object.FindObjectsOfType<Collider>();
-		Collider2D[] cols2 = Object.FindObjectsOfType<Collider2D>();
 		GameObject best = null;
 		int bestPanel = 0, bestWidget = 0;
 		float bestZ = 0f;
@@ -116,11 +115,6 @@ public class UICamera : MonoBehaviour
 			{
 				BoxCollider box = c as BoxCollider;
 				if (box != null && c.enabled && Inside(c.transform, world, box.center, box.size)) hits.Add(c.gameObject);
-			}
-			foreach (Collider2D c in cols2)
-			{
-				BoxCollider2D box = c as BoxCollider2D;
-				if (box != null && c.enabled && Inside(c.transform, world, box.offset, box.size)) hits.Add(c.gameObject);
 			}
 			foreach (GameObject go in hits)
 			{
@@ -141,7 +135,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	// Is the world point inside the box (centre and size in the object's local space), seen along z?
-	private static bool Inside(Transform t, Vector3 world, Vector2 center, Vector2 size)
+	private static bool Inside(Transform t, Vector3 world, Vector3 center, Vector3 size)
 	{
 		Vector3 l = t.InverseTransformPoint(world);
 		return Mathf.Abs(l.x - center.x) <= size.x * 0.5f && Mathf.Abs(l.y - center.y) <= size.y * 0.5f;

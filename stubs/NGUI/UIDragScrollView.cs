@@ -7,11 +7,6 @@ public class UIDragScrollView : MonoBehaviour
 
 	void OnDrag(Vector2 delta)
 	{
-		if (!enabled) return;
-		if (scrollView == null)
-		{
-			for (Transform t = transform; t != null && scrollView == null; t = t.parent) scrollView = t.GetComponent<UIScrollView>();
-		}
-		if (scrollView != null) scrollView.Drag(delta);
+		if (enabled && scrollView != null) scrollView.Drag(delta);
 	}
 }

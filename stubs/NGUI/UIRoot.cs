@@ -7,11 +7,6 @@ public class UIRoot : MonoBehaviour
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
 
-	public int activeHeight
-	{
-		get { return Mathf.Max(2, Mathf.Clamp(manualHeight, minimumHeight, maximumHeight)); }
-	}
-
 	protected void Awake()
 	{
 		UpdateScale();
@@ -23,12 +18,12 @@ public class UIRoot : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Under an orthographic camera of size 1 the screen is 2 world units high, so 2 / activeHeight
-	/// makes one UI unit one screen pixel on a screen activeHeight pixels high.
+	/// Under an orthographic camera of size 1 the screen is 2 world units high, so 2 / height (the
+	/// manual height within its limits) makes one UI unit one screen pixel on a screen that high.
 	/// </summary>
 	private void UpdateScale()
 	{
-		float s = 2f / activeHeight;
+		float s = 2f / Mathf.Max(2, Mathf.Clamp(manualHeight, minimumHeight, maximumHeight));
 		transform.localScale = new Vector3(s, s, s);
 	}
 }

@@ -16,11 +16,6 @@ public class UISpriteAnimation : MonoBehaviour
 
 	public bool isPlaying { get { return mActive; } }
 
-	protected void Start()
-	{
-		RebuildSpriteList();
-	}
-
 	/// <summary>
 	/// Without a loop it stops after the last frame. With no frames (an atlas without those
 	/// sprites) there is nothing to show, so it stops at once.
@@ -55,7 +50,7 @@ public class UISpriteAnimation : MonoBehaviour
 		if (mSprite == null || mSprite.atlas == null) return;
 		foreach (string n in mSprite.atlas.spriteList)
 		{
-			if (n.StartsWith(namePrefix ?? "")) mFrames.Add(n);
+			if (n.StartsWith(namePrefix)) mFrames.Add(n);
 		}
 		mFrames.Sort(System.StringComparer.Ordinal);
 	}
@@ -65,17 +60,12 @@ public class UISpriteAnimation : MonoBehaviour
 		mActive = true;
 	}
 
-	public void Pause()
-	{
-		mActive = false;
-	}
-
 	public void ResetToBeginning()
 	{
 		mActive = true;
 		mIndex = 0;
 		mDelta = 0f;
 		if (mFrames == null) RebuildSpriteList();
-		if (mSprite != null && mFrames.Count > 0) mSprite.spriteName = mFrames[0];
+		if (mFrames.Count > 0) mSprite.spriteName = mFrames[0];
 	}
 }

@@ -13,7 +13,6 @@ public abstract class UITweener : MonoBehaviour
 	public Style style = Style.Once;
 	public float delay = 0f;
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	public int tweenGroup = 0;
 
 	private bool mStarted = false;
@@ -21,18 +20,9 @@ public abstract class UITweener : MonoBehaviour
 	private float mFactor = 0f;
 	private float mDirection = 1f;
 
-	/// <summary>
-	/// Where the tween is, from 0 (from) to 1 (to).
-	/// </summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	protected void Update()
 	{
-		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
+		float delta = RealTime.deltaTime;
 		if (!mStarted)
 		{
 			mStarted = true;
@@ -69,26 +59,15 @@ public abstract class UITweener : MonoBehaviour
 			}
 		}
 
-		if (style == Style.Once && (duration <= 0f || mFactor > 1f || mFactor < 0f))
-		{
-			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor, true);
-			enabled = false;
-		}
-		else
-		{
-			Sample(mFactor, false);
-		}
+		bool finished = style == Style.Once && (duration <= 0f || mFactor > 1f || mFactor < 0f);
+		mFactor = Mathf.Clamp01(mFactor);
+		OnUpdate(mFactor);
+		if (finished) enabled = false;
 	}
 
 	protected void OnDisable()
 	{
 		mStarted = false;
-	}
-
-	public void Sample(float factor, bool isFinished)
-	{
-		OnUpdate(Mathf.Clamp01(factor), isFinished);
 	}
 
 	/// <summary>
@@ -100,16 +79,6 @@ public abstract class UITweener : MonoBehaviour
 		enabled = true;
 	}
 
-	public void PlayForward()
-	{
-		Play(true);
-	}
-
-	public void PlayReverse()
-	{
-		Play(false);
-	}
-
 	/// <summary>
 	/// Back to the start of the current direction, showing that value at once.
 	/// </summary>
@@ -117,8 +86,8 @@ public abstract class UITweener : MonoBehaviour
 	{
 		mStarted = false;
 		mFactor = (mDirection < 0f) ? 1f : 0f;
-		Sample(mFactor, false);
+		OnUpdate(mFactor);
 	}
 
-	protected abstract void OnUpdate(float factor, bool isFinished);
+	protected abstract void OnUpdate(float factor);
 }

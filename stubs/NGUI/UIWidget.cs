@@ -1,7 +1,7 @@
 // Stand-in for NGUI's UIWidget (NGUI widget library): colour, alpha, size and draw depth of a UI element.
 using UnityEngine;
 
-public class UIWidget : UIRect
+public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
 	public int depth = 0;
@@ -21,7 +21,7 @@ public class UIWidget : UIRect
 		set { mHeight = value; }
 	}
 
-	public override float alpha
+	public float alpha
 	{
 		get { return color.a; }
 		set { color.a = value; }

@@ -25,11 +25,11 @@ public static class Program
 	{
 		string data = Environment.GetEnvironmentVariable("GAME_DATA");
 		if (string.IsNullOrEmpty(data)) {
-			data = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
+			data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
 		}
 		Directory.CreateDirectory(data);
 		Host.Boot(data);
-		StaticServer server = new StaticServer();
+		StaticServer server = new StaticServer(Path.GetDirectoryName(Host.DataRoot));
 		server.Start();
 		string addr = "127.0.0.1:" + server.Port;
 		Host.SetHosts("www.publisher.example=" + addr + ",www.content.example=" + addr);
@@ -141,11 +141,7 @@ public static class Program
 	static bool HasCollider(GameObject go)
 	{
 		Collider c = go.GetComponent<Collider>();
-		if (c != null && c.enabled) {
-			return true;
-		}
-		Collider2D c2 = go.GetComponent<Collider2D>();
-		return c2 != null && c2.enabled;
+		return c != null && c.enabled;
 	}
 
 	// One frame, then the per-frame watch: active objects, sounds that started, Application.Quit.
@@ -242,7 +238,7 @@ public static class Program
 				UIWidget w = c as UIWidget;
 				if (w != null) {
 					Color col = w.color;
-					sb.Append(' ').Append(w.alpha).Append(',').Append(col.r).Append(',').Append(col.g).Append(',').Append(col.b).Append(',').Append(col.a);
+					sb.Append(' ').Append(col.r).Append(',').Append(col.g).Append(',').Append(col.b).Append(',').Append(col.a);
 				}
 				SkeletonAnimation sa = c as SkeletonAnimation;
 				if (sa != null && sa.state != null && sa.state.GetCurrent(0) != null && !sa.state.GetCurrent(0).Loop) {

@@ -1,6 +1,7 @@
 // Stand-in for Prime31's Google IAB plug-in (Android billing): a store where nothing is paid. It answers one
 // frame later by messages to the ShopScript object: a purchase fails (ChargeItemError), a restore finds
-// nothing (EndRestore). Only a test's own call to ReportPurchase/ReportOwned makes it report a purchase.
+// nothing (EndRestore). Only a test's own call to ReportPurchase/ReportOwned, made after the app started
+// (init), makes it report a purchase; each start clears them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,8 +14,11 @@ namespace Prime31
 		private static string[] s_owned = new string[0];
 		private static int s_orderNo = 0;
 
+		// The app's start: a store where nothing is paid yet.
 		public static void init(string publicKey)
 		{
+			s_purchases.Clear();
+			s_owned = new string[0];
 		}
 
 		public static void enableLogging(bool shouldEnable)
@@ -71,16 +75,8 @@ namespace Prime31
 		private static void Answer(Action<GameObject> send)
 		{
 			UnityEngine.Host.Later(delegate {
-				ShopScript shop = null;
-				foreach (GameObject root in UnityEngine.Host.Roots) {
-					ShopScript[] found = root.GetComponentsInChildren<ShopScript>();
-					if (found.Length > 0) {
-						shop = found[0];
-						break;
-					}
-				}
-				if (shop != null) {
-					send(shop.gameObject);
+				if (ShopScript.Instance != null) {
+					send(ShopScript.Instance.gameObject);
 				}
 			});
 		}

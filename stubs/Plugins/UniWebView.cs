@@ -1,37 +1,23 @@
 // Stand-in for the UniWebView plug-in (2.x API): a web view that fetches and draws nothing; it records the
 // URL it is given and reports the load as begun and, one frame later, completed; it stays until destroyed.
-using System.Collections.Generic;
 using UnityEngine;
 
+// Nothing is drawn, so the margins are not kept.
 public class UniWebViewEdgeInsets
 {
-	public int top;
-	public int left;
-	public int bottom;
-	public int right;
-
 	public UniWebViewEdgeInsets(int aTop, int aLeft, int aBottom, int aRight)
 	{
-		top = aTop;
-		left = aLeft;
-		bottom = aBottom;
-		right = aRight;
 	}
 }
 
 public enum UniWebViewOrientation
 {
 	Portrait,
-	LandScape,
 }
 
 public enum UniWebViewTransitionEdge
 {
 	None,
-	Top,
-	Left,
-	Bottom,
-	Right,
 }
 
 public class UniWebView : MonoBehaviour
@@ -49,19 +35,7 @@ public class UniWebView : MonoBehaviour
 	public bool autoShowWhenLoadComplete;
 	public bool toolBarShow;
 	public bool zoomEnable;
-	public UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
-
-	private static readonly List<UniWebView> s_views = new List<UniWebView>();
-
-	void Awake()
-	{
-		s_views.Add(this);
-	}
-
-	void OnDestroy()
-	{
-		s_views.Remove(this);
-	}
+	public UniWebViewEdgeInsets insets;
 
 	// Nothing is cached.
 	public void CleanCache()
@@ -82,7 +56,7 @@ public class UniWebView : MonoBehaviour
 	}
 
 	// Nothing is drawn.
-	public void Show(bool fade = false, UniWebViewTransitionEdge transitionType = UniWebViewTransitionEdge.None, float duration = 0.4f)
+	public void Show(UniWebViewTransitionEdge transitionType, float duration)
 	{
 	}
 
@@ -90,8 +64,7 @@ public class UniWebView : MonoBehaviour
 	// after a user's tap in the page.
 	public static void FollowLink(string aUrl)
 	{
-		s_views.RemoveAll(v => v == null);
-		foreach (UniWebView v in s_views.ToArray()) {
+		foreach (UniWebView v in FindObjectsOfType<UniWebView>()) {
 			v.Load(aUrl);
 		}
 	}

@@ -1,7 +1,7 @@
 // Stand-in for the game's web servers (www.publisher.example, www.content.example): a static file server on
 // 127.0.0.1 that answers by the request's last path segment: gamepackinfo.txt and oshirasetop.txt from
-// stubs/Server/www/, and a bundle name (pack_6, ...) with the folder src/AssetBundleData/<name>/ packed into
-// one bundle file (a JSON object from each asset's path to its content). Anything else: 404.
+// stubs/Server/www/, and a bundle name (pack_6, ...) with the .json files of src/AssetBundleData/<name>/ packed
+// into one bundle file (a JSON object from each prefab's path to its content). Anything else: 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,7 @@ namespace GameServer
 {
 	public class StaticServer
 	{
-		// Answers by last path segment, before the files (for tests).
+		// Answers by last path segment, before the files (for tests); times in UTC.
 		public Dictionary<string, (byte[] body, System.DateTime lastModified)> Overrides = new Dictionary<string, (byte[] body, System.DateTime lastModified)>();
 
 		public int Port { get; private set; }
@@ -23,37 +23,23 @@ namespace GameServer
 		private readonly string m_root;
 		private TcpListener m_listener;
 
-		// root: the repository (holding src/ and stubs/); when null, found upwards from the working folder.
-		public StaticServer(string root = null)
+		// root: the repository (holding src/ and stubs/).
+		public StaticServer(string root)
 		{
-			m_root = root ?? FindRoot(Directory.GetCurrentDirectory()) ?? FindRoot(AppContext.BaseDirectory);
-			if (m_root == null) {
-				throw new DirectoryNotFoundException("no folder with src/Scenes or src/Game.csproj above " + Directory.GetCurrentDirectory());
-			}
+			m_root = root;
 		}
 
-		public int Start()
+		public void Start()
 		{
 			m_listener = new TcpListener(IPAddress.Loopback, 0);
 			m_listener.Start();
 			Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
 			Task.Run(Accept);
-			return Port;
 		}
 
 		public void Stop()
 		{
 			m_listener.Stop();
-		}
-
-		private static string FindRoot(string dir)
-		{
-			for (; dir != null; dir = Path.GetDirectoryName(dir)) {
-				if (Directory.Exists(Path.Combine(dir, "src", "Scenes")) || File.Exists(Path.Combine(dir, "src", "Game.csproj"))) {
-					return dir;
-				}
-			}
-			return null;
 		}
 
 		private async Task Accept()
@@ -78,15 +64,14 @@ namespace GameServer
 				while (string.IsNullOrEmpty(reader.ReadLine()) == false) {
 				}
 				string path = (request.Length > 1) ? request[1].Split('?')[0] : "";
-				string name = Uri.UnescapeDataString(path.Substring(path.LastIndexOf('/') + 1));
+				string name = path.Substring(path.LastIndexOf('/') + 1);
 
 				(byte[] body, System.DateTime lastModified) answer;
 				bool found = Overrides.TryGetValue(name, out answer) || Find(name, out answer);
 				string head = found ? "HTTP/1.1 200 OK\r\n" : "HTTP/1.1 404 Not Found\r\n";
 				byte[] body = found ? answer.body : Encoding.ASCII.GetBytes("not found: " + name);
 				if (found) {
-					System.DateTime t = answer.lastModified;
-					head += "Last-Modified: " + ((t.Kind == DateTimeKind.Local) ? t.ToUniversalTime() : t).ToString("r") + "\r\n";
+					head += "Last-Modified: " + answer.lastModified.ToString("r") + "\r\n";
 				}
 				head += "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
 				byte[] headBytes = Encoding.ASCII.GetBytes(head);
@@ -114,26 +99,19 @@ namespace GameServer
 			return true;
 		}
 
-		// The bundle file: "Assets/AssetBundleData/<name>/<path>.prefab" -> the node of <path>.json; other
-		// files keyed by their own path, with their text.
+		// The bundle file: "Assets/AssetBundleData/<name>/<path>.prefab" -> the content of <path>.json.
 		private static byte[] PackBundle(string name, string dir, out System.DateTime newest)
 		{
 			newest = System.DateTime.MinValue;
-			string[] files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
+			string[] files = Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories);
 			Array.Sort(files, StringComparer.Ordinal);
 			MemoryStream ms = new MemoryStream();
 			using (Utf8JsonWriter w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = false })) {
 				w.WriteStartObject();
 				foreach (string file in files) {
 					string rel = Path.GetRelativePath(dir, file).Replace('\\', '/');
-					string key = "Assets/AssetBundleData/" + name + "/";
-					string text = File.ReadAllText(file);
-					if (rel.EndsWith(".json")) {
-						w.WritePropertyName(key + rel.Substring(0, rel.Length - 5) + ".prefab");
-						w.WriteRawValue(text);
-					} else {
-						w.WriteString(key + rel, text);
-					}
+					w.WritePropertyName("Assets/AssetBundleData/" + name + "/" + rel.Substring(0, rel.Length - 5) + ".prefab");
+					w.WriteRawValue(File.ReadAllText(file));
 					System.DateTime t = File.GetLastWriteTimeUtc(file);
 					newest = (t > newest) ? t : newest;
 				}

@@ -21,8 +21,7 @@ public class SkeletonDataAsset
 public class SkeletonAnimation : MonoBehaviour
 {
 	public SkeletonDataAsset skeletonDataAsset;
-	public string AnimationName;
-	public bool loop;
+	public bool loop;	// set by the data; with no start animation kept here, nothing plays it
 	public float timeScale = 1;
 	[NonSerialized] public Spine.AnimationState state;
 
@@ -31,13 +30,10 @@ public class SkeletonAnimation : MonoBehaviour
 		Reset();
 	}
 
-	// A fresh animation state, playing the start animation if one is set.
+	// A fresh animation state, playing nothing.
 	public void Reset()
 	{
 		state = new Spine.AnimationState(skeletonDataAsset);
-		if (string.IsNullOrEmpty(AnimationName) == false) {
-			state.SetAnimation(0, AnimationName, loop);
-		}
 	}
 
 	void Update()

@@ -1,21 +1,13 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Pack 6 items 1 (tap to reveal) and 2 (palette colouring): taps, the win, the page turn, the next round.</summary>
 public class ColouringTests
 {
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-	}
-
 	static void TouchAt(Vector2 screen)
 	{
-		Host.TouchDown(screen);
-		Host.Frame();
-		Host.TouchUp();
+		Play.Touch(screen);
 		Host.Run(0.5f);
 	}
 
@@ -23,16 +15,6 @@ public class ColouringTests
 	{
 		p.PlayColourItem(k);
 		Host.Run(1f);
-	}
-
-	static T Active<T>() where T : Component
-	{
-		foreach (GameObject r in Host.Roots) {
-			foreach (T c in r.GetComponentsInChildren<T>()) {
-				return c;
-			}
-		}
-		return null;
 	}
 
 	static float Flip(GameObject page)
@@ -77,9 +59,9 @@ public class ColouringTests
 		using (Play p = new Play()) {
 			PlayItem(p, 1);
 			Assert.True((Host.Find("PicA") != null) ^ (Host.Find("PicB") != null));
-			pack6_item1.Nurie nurie = Active<pack6_item1.Nurie>();
+			pack6_item1.Nurie nurie = Object.FindObjectOfType<pack6_item1.Nurie>();
 			UITexture cover = nurie.GetComponent<UITexture>();
-			List<Texture2D> parts = Field<List<Texture2D>>(nurie, "m_texParts");
+			List<Texture2D> parts = Play.Field<List<Texture2D>>(nurie, "m_texParts");
 			GameObject page = cover.transform.parent.Find("Page").gameObject;
 			Assert.All(parts, t => Assert.Equal(1f, CoverAlpha(cover, t)));
 
@@ -90,9 +72,7 @@ public class ColouringTests
 			Assert.Equal(1f, Flip(page));
 
 			for (int i = 1; i < parts.Count; i++) {
-				Host.TouchDown(PartPoint(cover, parts[i]));
-				Host.Frame();
-				Host.TouchUp();
+				Play.Touch(PartPoint(cover, parts[i]));
 			}
 			bool midway = false, turned = false;
 			p.Until(() => {
@@ -115,9 +95,9 @@ public class ColouringTests
 	{
 		using (Play p = new Play()) {
 			PlayItem(p, 1);
-			pack6_item1.Nurie nurie = Active<pack6_item1.Nurie>();
+			pack6_item1.Nurie nurie = Object.FindObjectOfType<pack6_item1.Nurie>();
 			UITexture cover = nurie.GetComponent<UITexture>();
-			Texture2D part = Field<List<Texture2D>>(nurie, "m_texParts")[0];
+			Texture2D part = Play.Field<List<Texture2D>>(nurie, "m_texParts")[0];
 
 			p.Tap("BtnOpen");
 			Assert.Equal(-260f, p.Find("Drawer").transform.localPosition.y);
@@ -140,7 +120,7 @@ public class ColouringTests
 			Color red = new Color(0.9f, 0.2f, 0.2f), blue = new Color(0.2f, 0.4f, 0.9f);
 
 			p.Tap("Color0");
-			Assert.False(p.Find("Color0").GetComponent<UIButton>().isEnabled);
+			Assert.False(p.Enabled("Color0"));
 			TouchAt(Host.ScreenPoint(parts[0].gameObject));
 			Assert.True(Near(red, parts[0].color));
 			p.Tap("Color1");
@@ -160,7 +140,7 @@ public class ColouringTests
 			p.Until(() => Flip(page) == 1f && parts[0].gameObject.activeSelf, 5f);
 			Assert.All(parts, t => Assert.Equal(Color.white, t.color));
 			Assert.NotSame(drawn, page.GetComponent<UITexture>().mainTexture);
-			Assert.True(p.Find("Color0").GetComponent<UIButton>().isEnabled);
+			Assert.True(p.Enabled("Color0"));
 		}
 	}
 
@@ -179,7 +159,7 @@ public class ColouringTests
 			TouchAt(Host.ScreenPoint(part.gameObject));
 			Assert.True(Near(new Color(1f, 0.85f, 0.1f), part.color));
 			p.Tap("Color0");
-			Assert.True(p.Find("Color2").GetComponent<UIButton>().isEnabled);
+			Assert.True(p.Enabled("Color2"));
 			TouchAt(Host.ScreenPoint(part.gameObject));
 			Assert.True(Near(new Color(0.9f, 0.2f, 0.2f), part.color));
 		}

@@ -8,20 +8,14 @@ public class DialogTests
 	public void ADialogKeepsInputLockedWhileItOpensAndCloses()
 	{
 		using (Play p = new Play()) {
-			p.ToTitle();
-			p.Tap("BtnStart");
-			p.UntilPart(ePart.GamePackList);
-			Host.TouchDown(Host.ScreenPoint(p.Find("BtnFavoriteOFF")));
-			Host.Frame();
-			Host.TouchUp();
+			p.ToPackList();
+			Play.Touch(p.Find("BtnFavoriteOFF"));
 			Host.Frame();
 			DialogYesNo d = Object.FindObjectOfType<DialogYesNo>();
 			Assert.True(d.isOpen && d.isPlayingOpenAnime());
 			Assert.False(Input.enabled);
 			// A tap on Yes during the open animation is not delivered.
-			Host.TouchDown(Host.ScreenPoint(p.Find("BtnYes")));
-			Host.Frame();
-			Host.TouchUp();
+			Play.Touch(p.Find("BtnYes"));
 			Host.Run(1f);
 			Assert.True(d.isOpen && Input.enabled);
 			Assert.Equal(MessageResource.Instance.getMessage(2050), p.DialogText());
@@ -37,11 +31,9 @@ public class DialogTests
 	{
 		using (Play p = new Play()) {
 			p.ToTitle();
-			UIPanel fade = (UIPanel)typeof(Fade).GetField("m_panel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Fade.Instance);
+			UIPanel fade = Play.Field<UIPanel>(Fade.Instance, "m_panel");
 			float start = Time.time, covered = -1;
-			Host.TouchDown(Host.ScreenPoint(p.Find("BtnStart")));
-			Host.Frame();
-			Host.TouchUp();
+			Play.Touch(p.Find("BtnStart"));
 			p.Until(() => {
 				if (covered < 0 && fade.gameObject.activeInHierarchy && fade.alpha >= 1f) { covered = Time.time; }
 				return p.Part == ePart.GamePackList && !PartControl.Instance.isFadeFlag;

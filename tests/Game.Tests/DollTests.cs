@@ -48,9 +48,7 @@ public class DollTests
 
 	void TapDoll(Func<bool> settled)
 	{
-		Host.TouchDown(Host.ScreenPoint(Host.Find("DollBtn")));
-		Host.Frame();
-		Host.TouchUp();
+		Play.Touch(Host.Find("DollBtn"));
 		Watch(settled);
 	}
 
@@ -88,14 +86,10 @@ public class DollTests
 		Assert.Equal(new[] { eSoundID.ID_7 + Colour(L) }, m_voices);
 
 		// Large opens to medium (a second tap while it opens does not open the medium one).
-		Host.TouchDown(Host.ScreenPoint(Host.Find("DollBtn")));
-		Host.Frame();
-		Host.TouchUp();
+		Play.Touch(Host.Find("DollBtn"));
 		if (extraTap) {
 			Host.Run(0.3f);
-			Host.TouchDown(Host.ScreenPoint(Host.Find("DollBtn")));
-			Host.Frame();
-			Host.TouchUp();
+			Play.Touch(Host.Find("DollBtn"));
 		}
 		Watch(() => Anim() != null && Anim().StartsWith("loop02_"));
 		string M = Part(Anim(), 1), eM = Part(Anim(), 3);
@@ -143,24 +137,14 @@ public class DollTests
 	}
 
 	[Fact]
-	public void TapsOpenEachDollInTurnToTheNextRound()
-	{
-		using (Play p = new Play()) {
-			p.PlayColourItem(7);
-			Watch(() => Anim() != null && Anim().StartsWith("loop01_"));
-			Round(true);
-		}
-	}
-
-	[Fact]
-	public void ACharacterOrAnEmptySmallDollBothLeadOn()
+	public void TapsOpenEachDollInTurnAndACharacterOrAnEmptySmallDollBothLeadOn()
 	{
 		using (Play p = new Play()) {
 			p.PlayColourItem(7);
 			Watch(() => Anim() != null && Anim().StartsWith("loop01_"));
 			bool chara = false, nothing = false;
 			for (int i = 0; i < 6 && !(chara && nothing); i++) {
-				if (Round(false) == "nochara") { nothing = true; } else { chara = true; }
+				if (Round(i == 0) == "nochara") { nothing = true; } else { chara = true; }
 			}
 			Assert.True(chara && nothing);
 		}

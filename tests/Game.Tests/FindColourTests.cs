@@ -2,23 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>Pack 6 items 3 (feed the right-coloured fruit) and 4 (find every character of a colour), played from the shop.</summary>
 public class FindColourTests
 {
-	static GameObject Item()
-	{
-		foreach (GameObject r in Host.Roots) {
-			ActionGameCore[] a = r.GetComponentsInChildren<ActionGameCore>();
-			if (a.Length > 0) { return a[0].gameObject; }
-		}
-		return null;
-	}
-
 	static GameObject Child(string path)
 	{
-		return Item().transform.Find(path).gameObject;
+		return Object.FindObjectOfType<ActionGameCore>().transform.Find(path).gameObject;
 	}
 
 	static string Sprite(string path)
@@ -28,9 +20,7 @@ public class FindColourTests
 
 	static void TapOn(GameObject go)
 	{
-		Host.TouchDown(Host.ScreenPoint(go));
-		Host.Frame();
-		Host.TouchUp();
+		Play.Touch(go);
 		Host.Frame();
 	}
 

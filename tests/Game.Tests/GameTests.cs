@@ -45,23 +45,11 @@ public class GameTests
 		return null;
 	}
 
-	static bool Sounding(string clip)
-	{
-		foreach (GameObject r in Host.Roots) {
-			foreach (AudioSource s in r.GetComponentsInChildren<AudioSource>()) {
-				if (s.isPlaying && s.clip != null && s.clip.name == clip) { return true; }
-			}
-		}
-		return false;
-	}
-
 	/// <summary>Touches the object and runs until the clip sounds.</summary>
 	static void TouchUntil(Play p, GameObject go, string clip)
 	{
-		Host.TouchDown(Host.ScreenPoint(go));
-		Host.Frame();
-		Host.TouchUp();
-		p.Until(() => Sounding(clip), 3f);
+		Play.Touch(go);
+		p.Until(() => Play.Playing(clip) != null, 3f);
 	}
 
 	static void Change(Play p)
@@ -71,23 +59,8 @@ public class GameTests
 		p.Until(() => Item() != old && Item().isRunProcess && Input.enabled);
 	}
 
-	static string WebViewUrl()
-	{
-		foreach (GameObject r in Host.Roots) {
-			foreach (UniWebView w in r.GetComponentsInChildren<UniWebView>()) { return w.url; }
-		}
-		return null;
-	}
-
 	const string Entry = "UI Root/GamePart/GameUIPanel(Clone)/Panel/BtnFavoriteEntry/addPos/BtnFavoriteEntry";
 	const string Cancel = "UI Root/GamePart/GameUIPanel(Clone)/Panel/BtnFavoriteCancel/addPos/BtnFavoriteCancel";
-
-	/// <summary>Is the button on the screen (the game moves the favourite button it hides out of sight)?</summary>
-	static bool Shown(Play p, string name)
-	{
-		Vector2 at = Host.ScreenPoint(p.Find(name));
-		return at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height;
-	}
 
 	static bool Favourite(GamePackType pack, int item)
 	{
@@ -166,11 +139,11 @@ public class GameTests
 			p.TapPack(GamePackType.N0_otamesi);
 			Ready(p);
 			int k = GlobalGameData.Instance.GetWorkParamInt("Select_GamePack_Item");
-			Assert.False(Shown(p, Cancel));
+			Assert.False(Play.Shown(p.Find(Cancel)));
 			p.Tap(Entry);
 			OkDialog(p, 2030);
 			Assert.True(Favourite(GamePackType.N0_otamesi, k));
-			Assert.False(Shown(p, Entry));
+			Assert.False(Play.Shown(p.Find(Entry)));
 			p.Tap(Cancel);
 			Assert.Equal(MessageResource.Instance.getMessage(2020), p.DialogText());
 			p.Tap("BtnNo");
@@ -179,7 +152,7 @@ public class GameTests
 			p.Tap("BtnYes");
 			Assert.False(Favourite(GamePackType.N0_otamesi, k));
 			p.Until(() => p.DialogText() == null);
-			Assert.False(Shown(p, Cancel));
+			Assert.False(Play.Shown(p.Find(Cancel)));
 			p.Tap(Entry);
 			Assert.Equal(MessageResource.Instance.getMessage(2030), p.DialogText());
 		}
@@ -190,8 +163,7 @@ public class GameTests
 	{
 		using (Play p = new Play()) {
 			// Five favourites saved before (pack 6's items 0 to 4), then the app starts again.
-			for (int i = 0; i < 5; i++) { PlayerPrefs.SetInt("GPD_N6_color_" + i + "_favoriteFlag", 1); }
-			PlayerPrefs.Save();
+			for (int i = 0; i < 5; i++) { Play.SaveFavourite(GamePackType.N6_color, i, new System.DateTime(2020, 5, 1 + i)); }
 			p.Start();
 			p.TapPack(GamePackType.N0_otamesi);
 			Ready(p);
@@ -203,7 +175,7 @@ public class GameTests
 			p.Tap(Entry);
 			OkDialog(p, 2000);
 			Assert.False(Favourite(GamePackType.N0_otamesi, k));
-			Assert.True(Shown(p, Entry));
+			Assert.True(Play.Shown(p.Find(Entry)));
 			Assert.Equal(6, GlobalGameData.Instance.GetFavoriteEntryNum());
 		}
 	}
@@ -243,14 +215,14 @@ public class GameTests
 			p.TapPack(GamePackType.N0_otamesi);
 			Ready(p);
 			for (int i = 0; i < 4; i++) { Change(p); }
-			Assert.Null(WebViewUrl());
+			Assert.Null(Play.Url());
 			ActionGameCore item = Ready(p);
 			p.Tap("BtnChange");
-			Assert.Equal(NetworkController.GetUrl(UrlType.OtameshiPopup), WebViewUrl());
+			Assert.Equal(NetworkController.GetUrl(UrlType.OtameshiPopup), Play.Url());
 			Assert.Equal(item, Item());
 			p.Tap("UI Root/WebViewBack/BtnBack");
 			p.Until(() => Item() != item && Item().isRunProcess && Input.enabled);
-			Assert.Null(WebViewUrl());
+			Assert.Null(Play.Url());
 		}
 	}
 
@@ -264,11 +236,11 @@ public class GameTests
 			Ready(p);
 			p.Tap("BtnSelect");
 			Assert.Equal(ePart.GameMain, p.Part);
-			Assert.NotNull(WebViewUrl());
+			Assert.NotNull(Play.Url());
 			UniWebView.FollowLink(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).urlShopDetail);
 			p.UntilPart(ePart.ShopDetail);
 			Assert.Equal((int)GamePackType.N6_color, GlobalGameData.Instance.GetWorkParamInt("Shop_GamePack_Type"));
-			Assert.Equal(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).urlShopDetail, WebViewUrl());
+			Assert.Equal(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).urlShopDetail, Play.Url());
 		}
 	}
 

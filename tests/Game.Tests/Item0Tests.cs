@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using pack6_item0;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>Pack 6 item 0, the colour-mixing slide: the panels slide in, the child drags them home, the mix and its character appear, the next round.</summary>
@@ -18,7 +19,7 @@ public class Item0Tests
 	{
 		using (Play p = new Play()) {
 			p.PlayColourItem(0);
-			Slide s = Find<Slide>();
+			Slide s = Object.FindObjectOfType<Slide>();
 			HashSet<string> heard = new HashSet<string>();
 			List<float> lefts = new List<float>();
 			Until(() => { lefts.Add(X(s.colorLeft1)); return s.gameEnable; }, heard);
@@ -77,7 +78,7 @@ public class Item0Tests
 	{
 		using (Play p = new Play()) {
 			p.PlayColourItem(0);
-			Slide s = Find<Slide>();
+			Slide s = Object.FindObjectOfType<Slide>();
 			HashSet<string> heard = new HashSet<string>();
 			Until(() => s.gameEnable, heard);
 			// Released 15 short of home (more than fit 10): no snap; a drag outward does not move it back.
@@ -100,15 +101,6 @@ public class Item0Tests
 		}
 	}
 
-	static T Find<T>() where T : Component
-	{
-		foreach (GameObject g in Host.Roots) {
-			T[] found = g.GetComponentsInChildren<T>();
-			if (found.Length > 0) { return found[0]; }
-		}
-		return null;
-	}
-
 	static float X(GameObject go)
 	{
 		return go.transform.localPosition.x;
@@ -119,7 +111,7 @@ public class Item0Tests
 	{
 		int shown = -1;
 		for (int i = 0; i < Colours.Length; i++) {
-			GameObject label = (GameObject)typeof(Slide).GetField(Colours[i] + "_" + side).GetValue(s);
+			GameObject label = Play.Field<GameObject>(s, Colours[i] + "_" + side);
 			if (label.activeSelf) {
 				Assert.Equal(-1, shown);
 				shown = i;
@@ -139,9 +131,8 @@ public class Item0Tests
 
 	static GameObject Character(Slide s, int mix)
 	{
-		return (GameObject)typeof(Slide).GetField("anim" + Chara[mix] + "1").GetValue(s);
+		return Play.Field<GameObject>(s, "anim" + Chara[mix] + "1");
 	}
-
 
 	// One frame, noting the item's sounds that are playing ("VOICE:5").
 	static void Frame(HashSet<string> heard)

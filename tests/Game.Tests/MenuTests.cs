@@ -5,36 +5,13 @@ using Xunit;
 /// <summary>The parents' menu: sound options, for parents, web links, the how-to-play, favourites.</summary>
 public class MenuTests
 {
-	/// <summary>From the start to Menu: Title's BtnMenu and the 3 s hold on the lock dialog.</summary>
-	static void ToMenu(Play p)
-	{
-		p.ToTitle();
-		p.Tap("BtnMenu");
-		p.Hold("BtnExec", 3.5f);
-		p.UntilPart(ePart.Menu);
-	}
-
 	const string Fav = "UI Root/FavoriteDetailPart/FavoriteDetailUIPanel(Clone)/";
-
-	/// <summary>The sound channel now playing that clip, or null.</summary>
-	static AudioSource Playing(string clip)
-	{
-		foreach (AudioSource s in SoundControl.Instance.GetComponentsInChildren<AudioSource>()) {
-			if (s.isPlaying && s.clip != null && s.clip.name == clip) { return s; }
-		}
-		return null;
-	}
 
 	static AudioSource Bgm()
 	{
-		AudioSource s = Playing("bgm_menu");
+		AudioSource s = Play.Playing("bgm_menu");
 		Assert.True(s != null, "the menu music is not playing");
 		return s;
-	}
-
-	static bool Enabled(Play p, string button)
-	{
-		return p.Find(button).GetComponent<UIButton>().isEnabled;
 	}
 
 	/// <summary>The tutorial page in view (the scroll panel's clip offset) and the lit page mark.</summary>
@@ -57,16 +34,16 @@ public class MenuTests
 	public void MusicOffIsSavedAndStaysOffAfterRestart()
 	{
 		using (Play p = new Play()) {
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnOption");
 			p.UntilPart(ePart.Option);
 			Assert.True(Bgm().isPlaying && Bgm().volume > 0f);
-			Assert.False(Enabled(p, "BtnBGM_ON"));
+			Assert.False(p.Enabled("BtnBGM_ON"));
 			p.Tap("BtnBGM_OFF");
 			Assert.Equal(0f, Bgm().volume);
-			Assert.True(Enabled(p, "BtnBGM_ON"));
-			Assert.False(Enabled(p, "BtnBGM_OFF"));
-			Assert.True(Enabled(p, "BtnSE_OFF"));
+			Assert.True(p.Enabled("BtnBGM_ON"));
+			Assert.False(p.Enabled("BtnBGM_OFF"));
+			Assert.True(p.Enabled("BtnSE_OFF"));
 			p.Back();
 			p.UntilPart(ePart.Menu);
 
@@ -74,12 +51,10 @@ public class MenuTests
 			p.ToTitle();
 			Assert.True(Bgm().isPlaying);
 			Assert.Equal(0f, Bgm().volume);
-			p.Tap("BtnMenu");
-			p.Hold("BtnExec", 3.5f);
-			p.UntilPart(ePart.Menu);
+			p.ToMenu();
 			p.Tap("BtnOption");
 			p.UntilPart(ePart.Option);
-			Assert.False(Enabled(p, "BtnBGM_OFF"));
+			Assert.False(p.Enabled("BtnBGM_OFF"));
 			p.Tap("BtnBGM_ON");
 			Assert.Equal(1f, Bgm().volume);
 			Assert.Equal(1f, PlayerPrefs.GetFloat("SoundVolume_BGM", 0f));
@@ -90,12 +65,12 @@ public class MenuTests
 	public void SoundEffectsOffSilencesTheNextEffect()
 	{
 		using (Play p = new Play()) {
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnOption");
 			p.UntilPart(ePart.Option);
 			p.Tap("BtnSE_OFF");
 			p.Tap("BtnBack");
-			Assert.Equal(0f, Playing("se_cancel").volume);
+			Assert.Equal(0f, Play.Playing("se_cancel").volume);
 			Assert.Equal(1f, Bgm().volume);
 			p.UntilPart(ePart.Menu);
 		}
@@ -105,7 +80,7 @@ public class MenuTests
 	public void ForParentBackKeyReturnsToMenu()
 	{
 		using (Play p = new Play()) {
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnForParent");
 			p.UntilPart(ePart.ForParent);
 			p.Back();
@@ -114,10 +89,10 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void HelpPagesRightAndLeftAndCloseReturnsToMenu()
+	public void HelpPagesRightAndLeftAndCloseOrTheBackKeyReturnsToMenu()
 	{
 		using (Play p = new Play()) {
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnHelp");
 			p.UntilPart(ePart.Tutorial);
 			AssertPage(p, 0);
@@ -129,14 +104,7 @@ public class MenuTests
 			AssertPage(p, 1);
 			p.Tap("BtnClose");
 			p.UntilPart(ePart.Menu);
-		}
-	}
-
-	[Fact]
-	public void BackKeyClosesTheTutorialToMenu()
-	{
-		using (Play p = new Play()) {
-			ToMenu(p);
+			// The back key closes it too.
 			p.Tap("BtnHelp");
 			p.UntilPart(ePart.Tutorial);
 			p.Back();
@@ -149,11 +117,11 @@ public class MenuTests
 	public void ContactOpensItsPageAndTheOverlayBackClosesIt()
 	{
 		using (Play p = new Play()) {
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnContact");
-			Assert.Equal(NetworkController.GetUrl(UrlType.Contact), p.Find("UniWebViewObject").GetComponent<UniWebView>().url);
+			Assert.Equal(NetworkController.GetUrl(UrlType.Contact), Play.Url());
 			p.Tap("UI Root/WebViewBack/BtnBack");
-			Assert.Null(Host.Find("UniWebViewObject"));
+			Assert.Null(Play.Url());
 			Assert.Null(Host.Find("UI Root/WebViewBack"));
 			Assert.Equal(ePart.Menu, p.Part);
 			p.Tap("BtnOption");
@@ -165,11 +133,10 @@ public class MenuTests
 	public void DeletingAFavouriteAsksAndRemovesItOnlyOnYes()
 	{
 		using (Play p = new Play()) {
-			p.Until(() => GlobalGameData.Instance != null);
-			GlobalGameData.Instance.SaveFavorite(GamePackType.N0_otamesi, 0, true);
-			GlobalGameData.Instance.SaveFavorite(GamePackType.N0_otamesi, 1, true);
+			Play.SaveFavourite(GamePackType.N0_otamesi, 0, System.DateTime.Now);
+			Play.SaveFavourite(GamePackType.N0_otamesi, 1, System.DateTime.Now);
 			p.Start();
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnFavorite");
 			p.UntilPart(ePart.FavoriteDetail);
 			p.Tap("BtnYes");
@@ -203,7 +170,7 @@ public class MenuTests
 	public void FirstVisitMessageShowsOnceEver()
 	{
 		using (Play p = new Play()) {
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnFavorite");
 			p.UntilPart(ePart.FavoriteDetail);
 			Assert.Equal(MessageResource.Instance.getMessage(2040), p.DialogText());
@@ -212,7 +179,7 @@ public class MenuTests
 			p.Tap("BtnBack");
 			p.UntilPart(ePart.Menu);
 			p.Start();
-			ToMenu(p);
+			p.ToMenu();
 			p.Tap("BtnFavorite");
 			p.UntilPart(ePart.FavoriteDetail);
 			Assert.Null(p.DialogText());

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using GameServer;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,9 +33,25 @@ public sealed class Play : IDisposable
 	{
 		Prime31.GoogleIAB.ReportOwned();
 		Host.Boot(Data);
-		string addr = "127.0.0.1:" + Server.Port;
-		Host.SetHosts(online ? "www.publisher.example=" + addr + ",www.content.example=" + addr : "");
+		Host.SetHosts(online ? Hosts : "");
 		Host.LoadScene("Main");
+	}
+
+	/// <summary>The host setting that maps the game's servers to the server stand-in.</summary>
+	public string Hosts { get { return "www.publisher.example=127.0.0.1:" + Server.Port + ",www.content.example=127.0.0.1:" + Server.Port; } }
+
+	/// <summary>The server stand-in's own file of that name.</summary>
+	public static string ServerFile(string name)
+	{
+		return Path.Combine(Root(), "stubs", "Server", "www", name);
+	}
+
+	/// <summary>The server hands out its pack info with a piece of text replaced, as updated now.</summary>
+	public void ServePackInfo(string text, string by)
+	{
+		string info = File.ReadAllText(ServerFile("gamepackinfo.txt"));
+		Assert.Contains(text, info);
+		Server.Overrides["gamepackinfo.txt"] = (System.Text.Encoding.UTF8.GetBytes(info.Replace(text, by)), System.DateTime.UtcNow);
 	}
 
 	public ePart Part { get { return PartControl.Instance == null ? ePart.Invalid : PartControl.Instance.nowPart; } }
@@ -75,6 +92,31 @@ public sealed class Play : IDisposable
 		Hold(name, 0);
 	}
 
+	/// <summary>A touch of one frame on the object, or on a screen point, not waiting after it.</summary>
+	public static void Touch(GameObject go)
+	{
+		Touch(Host.ScreenPoint(go));
+	}
+
+	public static void Touch(Vector2 at)
+	{
+		Host.TouchDown(at);
+		Host.Frame();
+		Host.TouchUp();
+	}
+
+	public bool Enabled(string button)
+	{
+		return Find(button).GetComponent<UIButton>().isEnabled;
+	}
+
+	/// <summary>Is the object within the screen (pages and buttons beside it are moved out of sight)?</summary>
+	public static bool Shown(GameObject go)
+	{
+		Vector2 at = Host.ScreenPoint(go);
+		return at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height;
+	}
+
 	public void Back()
 	{
 		Host.KeyUp(KeyCode.Escape);
@@ -103,25 +145,58 @@ public sealed class Play : IDisposable
 		if (Host.Find("UI Root/WebViewBack/BtnBack") != null) { Tap("UI Root/WebViewBack/BtnBack"); }
 	}
 
-	static T FindComponent<T>() where T : Component
+	public void ToPackList()
 	{
-		foreach (GameObject r in Host.Roots) {
-			T[] found = r.GetComponentsInChildren<T>();
-			if (found.Length > 0) { return found[0]; }
+		ToTitle();
+		Tap("BtnStart");
+		UntilPart(ePart.GamePackList);
+	}
+
+	/// <summary>From the start to Menu: Title's BtnMenu and the 3 s hold on the lock dialog.</summary>
+	public void ToMenu()
+	{
+		ToTitle();
+		Tap("BtnMenu");
+		Hold("BtnExec", 3.5f);
+		UntilPart(ePart.Menu);
+	}
+
+	/// <summary>The URL of the open web view, or null.</summary>
+	public static string Url()
+	{
+		UniWebView w = Object.FindObjectOfType<UniWebView>();
+		return w == null ? null : w.url;
+	}
+
+	/// <summary>The sound channel now playing that clip, or null.</summary>
+	public static AudioSource Playing(string clip)
+	{
+		foreach (AudioSource s in Object.FindObjectsOfType<AudioSource>()) {
+			if (s.isPlaying && s.clip != null && s.clip.name == clip) { return s; }
 		}
 		return null;
 	}
 
-	static object Field(object o, string name)
+	/// <summary>An earlier session saved the item as a favourite on that date.</summary>
+	public static void SaveFavourite(GamePackType pack, int item, System.DateTime date)
 	{
-		return o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+		PlayerPrefs.SetInt("GPD_" + pack + "_" + item + "_favoriteFlag", 1);
+		PlayerPrefs.SetString("GPD_" + pack + "_" + item + "_favoriteDate", new DateTime(date).ToString());
+		PlayerPrefs.Save();
 	}
 
-	static int Number(UISprite[] digits)
+	/// <summary>A field of the object, public or not.</summary>
+	public static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+	}
+
+	/// <summary>The number shown by digit sprites (..._0 to ..._9), lowest digit first; hidden or missing digits are left out.</summary>
+	public static int Number(params UISprite[] digits)
 	{
 		int v = 0;
 		for (int i = digits.Length - 1; i >= 0; i--) {
-			if (digits[i].gameObject.activeInHierarchy) { v = v * 10 + (digits[i].spriteName[digits[i].spriteName.Length - 1] - '0'); }
+			if (digits[i] != null && digits[i].gameObject.activeInHierarchy) { v = v * 10 + (digits[i].spriteName[digits[i].spriteName.Length - 1] - '0'); }
 		}
 		return v;
 	}
@@ -129,10 +204,10 @@ public sealed class Play : IDisposable
 	/// <summary>Answers the open arithmetic gate as a parent reads it off the screen (a wrong answer when asked).</summary>
 	public void AnswerGate(bool right = true)
 	{
-		DialogChildLock d = FindComponent<DialogChildLock>();
+		DialogChildLock d = Object.FindObjectOfType<DialogChildLock>();
 		Assert.True(d != null && d.isOpen, "no open gate");
-		int a = Number((UISprite[])Field(d, "m_num1List")), b = Number((UISprite[])Field(d, "m_num2List"));
-		string op = ((UISprite)Field(d, "m_arithmetic")).spriteName;
+		int a = Number(Field<UISprite[]>(d, "m_num1List")), b = Number(Field<UISprite[]>(d, "m_num2List"));
+		string op = Field<UISprite>(d, "m_arithmetic").spriteName;
 		int answer = op.EndsWith("plus") ? a + b : op.EndsWith("minus") ? a - b : a * b;
 		foreach (char c in (right ? answer : answer + 1).ToString()) { Tap("BtnNum" + c); }
 		Tap("BtnExec");
@@ -141,7 +216,7 @@ public sealed class Play : IDisposable
 	/// <summary>The store's product id of a charge type, as the shop asks for it.</summary>
 	public static string Sku(ChargeType ct)
 	{
-		return ((System.Collections.Generic.Dictionary<ChargeType, string>)Field(FindComponent<ShopScript>(), "m_id"))[ct];
+		return Field<System.Collections.Generic.Dictionary<ChargeType, string>>(Object.FindObjectOfType<ShopScript>(), "m_id")[ct];
 	}
 
 	/// <summary>The animation an active skeleton shows on track 0, or null.</summary>
@@ -151,22 +226,22 @@ public sealed class Play : IDisposable
 		return e == null ? null : e.Animation.Name;
 	}
 
+	/// <summary>The pack's button on the pack list, found by its picture.</summary>
+	public static GameObject PackButton(GamePackType pack)
+	{
+		string spr = pack == GamePackType.N0_otamesi ? "gplist_list01" : "gplist_list07";
+		foreach (UISprite s in Object.FindObjectOfType<GamePackListRoot>().GetComponentsInChildren<UISprite>()) {
+			if (s.name == "sprBtn" && s.spriteName.StartsWith(spr)) { return s.transform.parent.gameObject; }
+		}
+		Assert.Fail("no button for " + pack);
+		return null;
+	}
+
 	/// <summary>Title, the pack list, a tap on the pack (locked: it leads to the shop).</summary>
 	public void TapPack(GamePackType pack)
 	{
-		ToTitle();
-		Tap("BtnStart");
-		UntilPart(ePart.GamePackList);
-		string spr = pack == GamePackType.N0_otamesi ? "gplist_list01" : "gplist_list07";
-		foreach (UISprite s in FindComponent<GamePackListRoot>().GetComponentsInChildren<UISprite>()) {
-			if (s.name == "sprBtn" && s.spriteName.StartsWith(spr) && s.transform.parent.gameObject.activeInHierarchy) {
-				Host.TouchDown(Host.ScreenPoint(s.transform.parent.gameObject));
-				Host.Frame();
-				Host.TouchUp();
-				return;
-			}
-		}
-		Assert.Fail("no button for " + pack);
+		ToPackList();
+		Touch(PackButton(pack));
 	}
 
 	/// <summary>Buys pack 6 in the shop behind the gate, the billing stand-in reporting the purchase as the test asks.</summary>
@@ -189,7 +264,7 @@ public sealed class Play : IDisposable
 		Until(() => Host.Find("BtnItemC2_" + k) != null && Host.Find("BtnItemC2_" + k).GetComponent<UIButton>().isEnabled && Input.enabled);
 		Tap("BtnItemC2_" + k);
 		UntilPart(ePart.GameMain);
-		Until(() => FindComponent<ActionGameCore>() != null && FindComponent<ActionGameCore>().gameObject.activeInHierarchy && Input.enabled);
+		Until(() => Object.FindObjectOfType<ActionGameCore>() != null && Input.enabled);
 	}
 
 	public void Dispose()

@@ -28,8 +28,8 @@ public class ShopTests
 			Assert.Equal("packname_n6", FrameOnScreen());
 			p.Tap("BtnBack");
 			p.UntilPart(ePart.GamePackList);
-			Assert.True(PackButton(GamePackType.N6_color).transform.Find("sprLock").gameObject.activeSelf);
-			Assert.False(PackButton(GamePackType.N0_otamesi).transform.Find("sprLock").gameObject.activeSelf);
+			Assert.True(Play.PackButton(GamePackType.N6_color).transform.Find("sprLock").gameObject.activeSelf);
+			Assert.False(Play.PackButton(GamePackType.N0_otamesi).transform.Find("sprLock").gameObject.activeSelf);
 			p.Back();
 			p.UntilPart(ePart.Title);
 			p.TapPack(GamePackType.N0_otamesi);
@@ -38,23 +38,15 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void FavouritesButtonSaysThereAreNoneOrPlaysTheNewest()
+	public void FavouritesButtonPlaysTheNewest()
 	{
 		using (Play p = new Play()) {
-			p.ToTitle();
-			p.Tap("BtnStart");
-			p.UntilPart(ePart.GamePackList);
-			p.Tap("BtnFavoriteOFF");
-			Assert.Equal(MessageResource.Instance.getMessage(2050), p.DialogText());
-			p.Tap("BtnYes");
-			Assert.Null(p.DialogText());
-			// An earlier session saved both trial items as favourites, the second one later.
-			SaveFavourite(0, new System.DateTime(2020, 5, 1, 10, 0, 0));
-			SaveFavourite(1, new System.DateTime(2021, 5, 1, 10, 0, 0));
+			// An earlier session saved both trial items as favourites, the second one later (with none the
+			// button says so: DialogTests).
+			Play.SaveFavourite(GamePackType.N0_otamesi, 0, new System.DateTime(2020, 5, 1, 10, 0, 0));
+			Play.SaveFavourite(GamePackType.N0_otamesi, 1, new System.DateTime(2021, 5, 1, 10, 0, 0));
 			p.Start();
-			p.ToTitle();
-			p.Tap("BtnStart");
-			p.UntilPart(ePart.GamePackList);
+			p.ToPackList();
 			p.Tap("BtnFavoriteON");
 			p.UntilPart(ePart.GameMain);
 			Assert.Equal((int)GamePackType.N0_otamesi, GlobalGameData.Instance.GetWorkParamInt("Select_GamePack_Type"));
@@ -83,18 +75,39 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void AnUnpaidPurchaseOnTheDetailPageLeavesThePackLockedAndInputOn()
+	public void OnTheDetailPageAnUnpaidPurchaseLeavesThePackLockedAndAPaidOneWhoseDownloadFailedDownloadsThere()
 	{
 		using (Play p = new Play()) {
-			ToDetailPage(p);
-			Assert.Equal(360, Number(Detail("BtnShop/kakaku_normal/num1"), Detail("BtnShop/kakaku_normal/num10"), Detail("BtnShop/kakaku_normal/num100")));
+			p.TapPack(GamePackType.N6_color);
+			p.UntilPart(ePart.ShopList);
+			p.Tap("BtnDetailC2");
+			p.UntilPart(ePart.ShopDetail);
+			Assert.Equal(ColourPage, Play.Url());
+			Assert.Equal(360, DetailNumber("BtnShop/kakaku_normal/"));
 			p.Tap("BtnShop");
-			Assert.Null(Url());
+			Assert.Null(Play.Url());
 			p.AnswerGate();
-			p.Until(() => Input.enabled && !TransactionFade.Instance.isFadeEnable && Url() == ColourPage);
+			p.Until(() => Input.enabled && !TransactionFade.Instance.isFadeEnable && Play.Url() == ColourPage);
 			Assert.NotNull(Detail("BtnShop"));
 			Assert.False(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag);
 			Assert.Equal(0, PlayerPrefs.GetInt("ChargeItem_Item_color", 0));
+
+			// Paid this time, but offline: the purchase goes through, its download fails.
+			Prime31.GoogleIAB.ReportPurchase(Play.Sku(ChargeType.Item_color));
+			Host.SetHosts("");
+			p.Tap("BtnShop");
+			p.AnswerGate();
+			p.Until(() => Input.enabled && !TransactionFade.Instance.isFadeEnable && Play.Url() == ColourPage);
+			Assert.True(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag);
+			Assert.NotNull(Detail("BtnDownLoad"));
+			Host.SetHosts(p.Hosts);
+			Seen bar = Object.FindObjectOfType<TransactionFade>().gameObject.AddComponent<Seen>();
+			bar.target = Object.FindObjectOfType<TransactionFade>().transform.Find("TransactionPanel/Progress").gameObject;
+			p.Tap("BtnDownLoad");
+			p.AnswerGate();
+			p.Until(() => Detail("BtnPurchased") != null && Input.enabled && Play.Url() == ColourPage);
+			Assert.True(bar.seen);
+			Assert.True(AssetBundleController.Instance.IsCached(AssetBundleID.Pack_6));
 			p.Tap("BtnBack");
 			p.UntilPart(ePart.ShopList);
 		}
@@ -121,29 +134,6 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ABoughtPackWhoseDownloadFailedDownloadsFromItsDetailPage()
-	{
-		using (Play p = new Play()) {
-			ToDetailPage(p);
-			Prime31.GoogleIAB.ReportPurchase(Play.Sku(ChargeType.Item_color));
-			Host.SetHosts("");	// offline: the purchase goes through, its download fails
-			p.Tap("BtnShop");
-			p.AnswerGate();
-			p.Until(() => Input.enabled && !TransactionFade.Instance.isFadeEnable && Url() == ColourPage);
-			Assert.True(GlobalGameData.Instance.GetGamePackData(GamePackType.N6_color).chargeFlag);
-			Assert.NotNull(Detail("BtnDownLoad"));
-			Host.SetHosts(Hosts(p));
-			Seen bar = Object.FindObjectOfType<TransactionFade>().gameObject.AddComponent<Seen>();
-			bar.target = Object.FindObjectOfType<TransactionFade>().transform.Find("TransactionPanel/Progress").gameObject;
-			p.Tap("BtnDownLoad");
-			p.AnswerGate();
-			p.Until(() => Detail("BtnPurchased") != null && Input.enabled && Url() == ColourPage);
-			Assert.True(bar.seen);
-			Assert.True(AssetBundleController.Instance.IsCached(AssetBundleID.Pack_6));
-		}
-	}
-
-	[Fact]
 	public void ShopFromTheGamePagesThroughPacksAndTheDetailPageFollowsThePack()
 	{
 		using (Play p = new Play()) {
@@ -159,10 +149,10 @@ public class ShopTests
 			p.Until(() => !shop.IsMovePage() && Input.enabled);
 			Assert.Equal("packname_n6", FrameOnScreen());
 			Assert.Equal(1, mark.markIndex);
-			Assert.Equal(360, Number(OnScreen("BtnBuy").transform.Find("normal").GetComponentsInChildren<UISprite>()));
+			Assert.Equal(360, Play.Number(OnScreen("BtnBuy").transform.Find("normal").GetComponentsInChildren<UISprite>()));
 			p.Tap(OnScreen("BtnDetail").name);
 			p.UntilPart(ePart.ShopDetail);
-			Assert.Equal(ColourPage, Url());
+			Assert.Equal(ColourPage, Play.Url());
 			p.Tap("BtnBack");
 			p.UntilPart(ePart.ShopList);
 			Assert.Equal("packname_n6", FrameOnScreen());
@@ -180,33 +170,28 @@ public class ShopTests
 		using (Play p = new Play()) {
 			// The server's pack data puts the pack on sale for 240 until 'end'.
 			System.DateTime end = System.DateTime.Now.AddDays(20);
-			string text = System.IO.File.ReadAllText(System.IO.Path.Combine(Host.DataRoot, "..", "stubs", "Server", "www", "gamepackinfo.txt"));
 			string window = "\"dtSaleStart\":{\"time\":\"" + System.DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "\"},\"dtSaleEnd\":{\"time\":\"" + end.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "\"},\"price\":360,\"salePrice\":240";
-			p.Server.Overrides["gamepackinfo.txt"] = (System.Text.Encoding.UTF8.GetBytes(text.Replace("\"dtSaleStart\":{\"time\":\"\"},\"dtSaleEnd\":{\"time\":\"\"},\"price\":360,\"salePrice\":0", window)), System.DateTime.UtcNow);
+			p.ServePackInfo("\"dtSaleStart\":{\"time\":\"\"},\"dtSaleEnd\":{\"time\":\"\"},\"price\":360,\"salePrice\":0", window);
 			p.Start();
-			p.ToTitle();
-			p.Tap("BtnStart");
-			p.UntilPart(ePart.GamePackList);
-			GameObject pack = PackButton(GamePackType.N6_color);
+			p.ToPackList();
+			GameObject pack = Play.PackButton(GamePackType.N6_color);
 			Assert.Equal("gplist_mark_sale", pack.transform.Find("sprMark").GetComponent<UISprite>().spriteName);
 			Assert.True(pack.transform.Find("sprMark").gameObject.activeSelf);
-			Host.TouchDown(Host.ScreenPoint(pack));
-			Host.Frame();
-			Host.TouchUp();
+			Play.Touch(pack);
 			p.UntilPart(ePart.ShopList);
 			GameObject buy = OnScreen("BtnBuy");
 			Transform sale = buy.transform.parent.Find("sale");
 			Assert.True(sale.gameObject.activeSelf);
-			Assert.Equal(end.Month, Number(sale.Find("month").GetComponentsInChildren<UISprite>()));
-			Assert.Equal(end.Day, Number(sale.Find("day").GetComponentsInChildren<UISprite>()));
+			Assert.Equal(end.Month, Play.Number(sale.Find("month").GetComponentsInChildren<UISprite>()));
+			Assert.Equal(end.Day, Play.Number(sale.Find("day").GetComponentsInChildren<UISprite>()));
 			Assert.Equal("shoplist_con_arrow", buy.GetComponent<UISprite>().spriteName);
-			Assert.Equal(240, Number(buy.transform.Find("price").GetComponentsInChildren<UISprite>()));
-			Assert.Equal(360, Number(buy.transform.Find("sale").GetComponentsInChildren<UISprite>()));
+			Assert.Equal(240, Play.Number(buy.transform.Find("price").GetComponentsInChildren<UISprite>()));
+			Assert.Equal(360, Play.Number(buy.transform.Find("sale").GetComponentsInChildren<UISprite>()));
 			p.Tap(OnScreen("BtnDetail").name);
 			p.UntilPart(ePart.ShopDetail);
 			Assert.NotNull(Detail("BtnShop/sale"));
-			Assert.Equal(240, Number(Detail("BtnShop/kakaku/num1"), Detail("BtnShop/kakaku/num10"), Detail("BtnShop/kakaku/num100")));
-			Assert.Equal(360, Number(Detail("BtnShop/sale_kakaku/num1"), Detail("BtnShop/sale_kakaku/num10"), Detail("BtnShop/sale_kakaku/num100")));
+			Assert.Equal(240, DetailNumber("BtnShop/kakaku/"));
+			Assert.Equal(360, DetailNumber("BtnShop/sale_kakaku/"));
 		}
 	}
 
@@ -222,61 +207,17 @@ public class ShopTests
 		}
 	}
 
-	static void ToDetailPage(Play p)
-	{
-		p.TapPack(GamePackType.N6_color);
-		p.UntilPart(ePart.ShopList);
-		p.Tap("BtnDetailC2");
-		p.UntilPart(ePart.ShopDetail);
-		Assert.Equal(ColourPage, Url());
-	}
-
 	/// <summary>An active object of the detail page, by its path in the page's panel.</summary>
 	static GameObject Detail(string path)
 	{
 		return Host.Find("UI Root/ShopDetailPart/ShopDetailUIPanel(Clone)/" + path);
 	}
 
-	static string Hosts(Play p)
-	{
-		string addr = "127.0.0.1:" + p.Server.Port;
-		return "www.publisher.example=" + addr + ",www.content.example=" + addr;
-	}
-
-	static string Url()
-	{
-		UniWebView w = Object.FindObjectOfType<UniWebView>();
-		return w == null ? null : w.url;
-	}
-
-	static void SaveFavourite(int item, System.DateTime date)
-	{
-		PlayerPrefs.SetInt("GPD_N0_otamesi_" + item + "_favoriteFlag", 1);
-		PlayerPrefs.SetString("GPD_N0_otamesi_" + item + "_favoriteDate", new DateTime(date).ToString());
-		PlayerPrefs.Save();
-	}
-
-	/// <summary>The pack's button on the pack list, found by its picture.</summary>
-	static GameObject PackButton(GamePackType pack)
-	{
-		string spr = pack == GamePackType.N0_otamesi ? "gplist_list01" : "gplist_list07";
-		foreach (UISprite s in Object.FindObjectOfType<GamePackListRoot>().GetComponentsInChildren<UISprite>()) {
-			if (s.name == "sprBtn" && s.spriteName.StartsWith(spr)) { return s.transform.parent.gameObject; }
-		}
-		return null;
-	}
-
-	static bool IsOnScreen(GameObject go)
-	{
-		float x = Host.ScreenPoint(go).x;
-		return x >= 0 && x <= Screen.width;
-	}
-
 	/// <summary>The shop page's button on screen whose name starts so (the pages beside it carry the same buttons).</summary>
 	static GameObject OnScreen(string prefix)
 	{
 		foreach (UIButton b in Object.FindObjectOfType<ShopListRoot>().GetComponentsInChildren<UIButton>()) {
-			if (b.name.StartsWith(prefix) && IsOnScreen(b.gameObject)) { return b.gameObject; }
+			if (b.name.StartsWith(prefix) && Play.Shown(b.gameObject)) { return b.gameObject; }
 		}
 		return null;
 	}
@@ -285,23 +226,14 @@ public class ShopTests
 	static string FrameOnScreen()
 	{
 		foreach (UISprite s in Object.FindObjectOfType<ShopListRoot>().GetComponentsInChildren<UISprite>()) {
-			if (s.name.StartsWith("PackName_") && IsOnScreen(s.gameObject)) { return s.spriteName; }
+			if (s.name.StartsWith("PackName_") && Play.Shown(s.gameObject)) { return s.spriteName; }
 		}
 		return null;
 	}
 
-	/// <summary>The number shown by digit sprites (..._0 to ..._9), lowest digit first; hidden digits are left out.</summary>
-	static int Number(params UISprite[] digits)
+	/// <summary>The number a price of the detail page shows by its digits num1, num10 and num100.</summary>
+	static int DetailNumber(string price)
 	{
-		int v = 0;
-		for (int i = digits.Length - 1; i >= 0; i--) {
-			if (digits[i] != null && digits[i].gameObject.activeInHierarchy) { v = v * 10 + (digits[i].spriteName[digits[i].spriteName.Length - 1] - '0'); }
-		}
-		return v;
-	}
-
-	static int Number(params GameObject[] digits)
-	{
-		return Number(System.Array.ConvertAll(digits, d => d == null ? null : d.GetComponent<UISprite>()));
+		return Play.Number(System.Array.ConvertAll(new[] { "num1", "num10", "num100" }, n => Detail(price + n) == null ? null : Detail(price + n).GetComponent<UISprite>()));
 	}
 }

@@ -4,11 +4,6 @@ using Xunit;
 /// <summary>The start: Logo, Title and the ways out of Title.</summary>
 public class TitleTests
 {
-	static UniWebView WebView()
-	{
-		return Object.FindObjectOfType<UniWebView>();
-	}
-
 	[Fact]
 	public void BootsThroughLogoToTitle()
 	{
@@ -59,15 +54,15 @@ public class TitleTests
 	{
 		using (Play p = new Play()) {
 			p.UntilPart(ePart.Title);
-			Assert.Equal("http://www.publisher.example/apps/game/oshirase/news.html", WebView().url);
-			Assert.Equal(WebView().url, PlayerPrefs.GetString("Oshirase_top_url", ""));
-			Assert.Equal(System.IO.File.GetLastWriteTimeUtc(System.IO.Path.Combine(Host.DataRoot, "..", "stubs", "Server", "www", "oshirasetop.txt")).ToString("R"),
+			Assert.Equal("http://www.publisher.example/apps/game/oshirase/news.html", Play.Url());
+			Assert.Equal(Play.Url(), PlayerPrefs.GetString("Oshirase_top_url", ""));
+			Assert.Equal(System.IO.File.GetLastWriteTimeUtc(Play.ServerFile("oshirasetop.txt")).ToString("R"),
 				PlayerPrefs.GetString("Net_Url_LastDate_OshiraseTop", ""));
 			p.Tap("UI Root/WebViewBack/BtnBack");
-			Assert.True(WebView() == null);
+			Assert.Null(Play.Url());
 			p.Start();
 			p.UntilPart(ePart.Title);
-			Assert.True(WebView() == null);
+			Assert.Null(Play.Url());
 		}
 	}
 

@@ -4,11 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4
-	}
-
 	public sealed class Camera : Behaviour
 	{
 		public bool orthographic = true;
@@ -16,10 +11,6 @@ namespace UnityEngine
 		public float depth;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 
 		public static Camera main
 		{
@@ -32,8 +23,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-
-		public static Camera current { get { return null; } }
 
 		// Enabled cameras on active objects, lowest depth first (the order they draw in).
 		public static Camera[] allCameras
@@ -76,12 +65,6 @@ namespace UnityEngine
 		public Vector3 ViewportToWorldPoint(Vector3 p)
 		{
 			return ScreenToWorldPoint(new Vector3((rect.x + p.x * rect.width) * Screen.width, (rect.y + p.y * rect.height) * Screen.height, p.z));
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			Vector3 s = WorldToScreenPoint(p);
-			return new Vector3((s.x / Screen.width - rect.x) / rect.width, (s.y / Screen.height - rect.y) / rect.height, s.z);
 		}
 
 		// The ray starts on the camera's plane and runs along its forward axis.

@@ -18,7 +18,7 @@ namespace UnityEngine
 		internal static bool s_inFrame;
 		private static readonly List<Component> s_tick = new List<Component>();	// those with Update, LateUpdate or OnRenderObject
 		private static readonly List<Component> s_pendingStart = new List<Component>();
-		private static readonly List<KeyValuePair<Object, double>> s_destroy = new List<KeyValuePair<Object, double>>();
+		private static readonly List<Object> s_destroy = new List<Object>();
 		private static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 
 		// Every method of that name on the class and its bases, most derived first, private ones included.
@@ -55,16 +55,16 @@ namespace UnityEngine
 
 		// Runs script code as Unity does: an exception is logged and the frame goes on; a method that
 		// returns IEnumerator starts as a coroutine on that component.
-		internal static object Invoke(Component c, MethodInfo m, object[] args)
+		private static void Invoke(Component c, MethodInfo m, object[] args)
 		{
 			try {
-				object r = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
-				IEnumerator e = r as IEnumerator;
+				IEnumerator e = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null) as IEnumerator;
 				MonoBehaviour mb = c as MonoBehaviour;
-				return e != null && mb != null ? StartCoroutine(mb, e) : r;
+				if (e != null && mb != null) {
+					StartCoroutine(mb, e);
+				}
 			} catch (Exception e) {
 				Error(e);
-				return null;
 			}
 		}
 
@@ -153,14 +153,19 @@ namespace UnityEngine
 			}
 		}
 
+		private static void Disable(Component c)
+		{
+			if (c.m_live) {
+				c.m_live = false;
+				Call(c, "OnDisable");
+			}
+		}
+
 		// OnDisable for what was enabled; the coroutines of the objects die.
 		private static void Deactivate(GameObject go)
 		{
 			foreach (Component c in go.m_components.ToArray()) {
-				if (c.m_live) {
-					c.m_live = false;
-					Call(c, "OnDisable");
-				}
+				Disable(c);
 				StopCoroutines(c);
 			}
 			foreach (Transform t in go.m_transform.m_children.ToArray()) {
@@ -173,11 +178,10 @@ namespace UnityEngine
 			if (b.m_go == null || !b.m_awoken || !b.m_go.Live) {
 				return;
 			}
-			if (b.m_enabled && !b.m_live) {
+			if (b.m_enabled) {
 				Wake(b);
-			} else if (!b.m_enabled && b.m_live) {
-				b.m_live = false;
-				Call(b, "OnDisable");
+			} else {
+				Disable(b);
 			}
 		}
 
@@ -190,11 +194,11 @@ namespace UnityEngine
 			}
 		}
 
-		// Calls the method on every script of an active object; returns how many received it.
-		internal static int SendMessage(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
+		// Calls the method on every script of an active object.
+		internal static void SendMessage(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
 		{
 			if (go.m_destroyed || !go.activeInHierarchy) {
-				return 0;
+				return;
 			}
 			int found = 0;
 			foreach (Component c in go.m_components.ToArray()) {
@@ -225,7 +229,6 @@ namespace UnityEngine
 			if (found == 0 && options == SendMessageOptions.RequireReceiver) {
 				Error(new MissingMethodException("SendMessage " + name + " has no receiver!"));
 			}
-			return found;
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -276,7 +279,7 @@ namespace UnityEngine
 				}
 				object y = top.Current;
 				IEnumerator nested = y as IEnumerator;
-				if (nested != null && !(y is CustomYieldInstruction)) {
+				if (nested != null) {
 					co.m_stack.Push(nested);
 					continue;
 				}
@@ -357,10 +360,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Destroy(Object o, float t)
+		internal static void Destroy(Object o)
 		{
 			if (o != null) {
-				s_destroy.Add(new KeyValuePair<Object, double>(o, Time.s_time + t));
+				s_destroy.Add(o);
 			}
 		}
 
@@ -391,10 +394,7 @@ namespace UnityEngine
 			} else if (c is Transform) {
 				Debug.LogError("Can't destroy Transform component of '" + c.name + "'.");
 			} else if (c != null) {
-				if (c.m_live) {
-					c.m_live = false;
-					Call(c, "OnDisable");
-				}
+				Disable(c);
 				StopCoroutines(c);
 				if (c.m_awoken) {
 					Call(c, "OnDestroy");
@@ -422,21 +422,12 @@ namespace UnityEngine
 			go.m_destroyed |= mark;
 		}
 
+		// What OnDestroy destroys goes in the same frame.
 		private static void RunDestroys()
 		{
-			while (true) {
-				List<Object> due = new List<Object>();
-				for (int i = 0; i < s_destroy.Count;) {
-					if (s_destroy[i].Value <= Time.s_time + 1e-5) {
-						due.Add(s_destroy[i].Key);
-						s_destroy.RemoveAt(i);
-					} else {
-						i++;
-					}
-				}
-				if (due.Count == 0) {
-					return;
-				}
+			while (s_destroy.Count > 0) {
+				Object[] due = s_destroy.ToArray();
+				s_destroy.Clear();
 				foreach (Object o in due) {
 					DestroyNow(o);
 				}
@@ -485,7 +476,7 @@ namespace UnityEngine
 			if (HostNetwork.Busy) {
 				Thread.Sleep((int)(Time.deltaTime * 1000));
 			}
-			Time.Advance();
+			Time.s_frame++;
 			Input.NextFrame();
 			s_inFrame = true;
 			try {

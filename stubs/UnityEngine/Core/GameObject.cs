@@ -1,5 +1,5 @@
 // Stand-in for Unity's GameObject (engine stand-in): activity with OnEnable/OnDisable, components,
-// Find, SendMessage/BroadcastMessage by reflection.
+// Find, SendMessage by reflection.
 using System;
 using System.Collections.Generic;
 
@@ -64,10 +64,8 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type t in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 }) {
-					if (t != null && GetComponent(t) == null) {
-						AddComponent(t);
-					}
+				if (GetComponent(r.m_Type0) == null) {
+					AddComponent(r.m_Type0);
 				}
 			}
 			Component c = Engine.Attach(this, (Component)Activator.CreateInstance(componentType, true));
@@ -80,15 +78,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>()
-		{
-			foreach (Component c in m_components) {
-				if (c is T && !c.m_destroyed) {
-					return (T)(object)c;
-				}
-			}
-			return default(T);
-		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
 		public Component GetComponent(Type type)
 		{
@@ -100,24 +90,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components) {
-				if (c.GetType().Name == type && !c.m_destroyed) {
-					return c;
-				}
-			}
-			return null;
-		}
-
+		// Whether the object is active or not, as Unity's.
 		public T[] GetComponents<T>()
 		{
 			List<T> res = new List<T>();
-			Collect(res, false, true);
+			Collect(res, true, true);
 			return res.ToArray();
 		}
 
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -149,36 +129,9 @@ namespace UnityEngine
 			}
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent) {
-				T c = t.m_go.GetComponent<T>();
-				if (c != null) {
-					return c;
-				}
-			}
-			return default(T);
-		}
-
 		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value, true, options); }
-
-		public void BroadcastMessage(string methodName) { Broadcast(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { Broadcast(methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Broadcast(methodName, null, false, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Broadcast(methodName, parameter, true, options); }
-
-		private void Broadcast(string methodName, object value, bool hasValue, SendMessageOptions options)
-		{
-			int found = 0;
-			foreach (Transform t in GetComponentsInChildren<Transform>()) {
-				found += Engine.SendMessage(t.m_go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
-			}
-			if (found == 0 && options == SendMessageOptions.RequireReceiver && Live) {
-				Engine.Error(new MissingMethodException("BroadcastMessage " + methodName + " has no receiver!"));
-			}
-		}
 	}
 }

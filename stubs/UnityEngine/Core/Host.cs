@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static void Boot(string persistentDataPath, int seed = 0)
 		{
 			Engine.Reset();
-			Time.Reset();
+			Time.s_frame = 0;
 			Input.Reset();
 			Random.InitState(seed);
 			Directory.CreateDirectory(persistentDataPath);
@@ -75,14 +75,8 @@ namespace UnityEngine
 		// highest depth that draws its layer.
 		public static Vector2 ScreenPoint(GameObject go)
 		{
-			Vector3 p = go.transform.position;
 			BoxCollider b = go.GetComponent<BoxCollider>();
-			BoxCollider2D b2 = go.GetComponent<BoxCollider2D>();
-			if (b != null) {
-				p = b.bounds.center;
-			} else if (b2 != null) {
-				p = b2.bounds.center;
-			}
+			Vector3 p = b != null ? b.bounds.center : go.transform.position;
 			Camera[] cams = Camera.allCameras;
 			for (int i = cams.Length - 1; i >= 0; i--) {
 				if ((cams[i].cullingMask & (1 << go.layer)) != 0) {

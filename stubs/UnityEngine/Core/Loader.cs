@@ -110,38 +110,35 @@ namespace UnityEngine
 			internal void Apply()
 			{
 				foreach (KeyValuePair<Component, JsonElement> kv in m_pending) {
-					foreach (JsonProperty p in kv.Value.EnumerateObject()) {
-						try {
-							if (p.Name != "type" && !Serial.Set(kv.Key, p.Name, p.Value, this)) {
-								Problem("no field or property '" + p.Name + "' on " + kv.Key.GetType().Name);
-							}
-						} catch (Exception ex) {
-							Problem(p.Name + " on " + kv.Key.GetType().Name + ": " + ex.Message);
-						}
-					}
+					Serial.Overwrite(kv.Key, kv.Value, this);
 				}
 				foreach (KeyValuePair<Component, JsonElement> kv in m_pending) {
 					Serial.FillNulls(kv.Key, 0);
 					foreach (RequireComponent r in kv.Key.GetType().GetCustomAttributes(typeof(RequireComponent), true)) {
-						foreach (Type rt in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 }) {
-							if (rt != null && kv.Key.m_go.GetComponent(rt) == null) {
-								Serial.FillNulls(Engine.Attach(kv.Key.m_go, (Component)Serial.New(rt)), 0);
-							}
+						if (kv.Key.m_go.GetComponent(r.m_Type0) == null) {
+							Serial.FillNulls(kv.Key.m_go.AddComponent(r.m_Type0), 0);
 						}
 					}
 				}
 			}
 
+			// "res:Path" is in src/Resources, "asset:Name" beside this file.
+			private bool Locate(string s, out Source src, out string path)
+			{
+				src = s.StartsWith("res:") ? s_res : m_src;
+				path = s.StartsWith("res:") ? s.Substring(4) : s.StartsWith("asset:") ? Dir + s.Substring(6) : null;
+				return path != null;
+			}
+
 			internal Object Reference(string s, Type t)
 			{
+				Source src;
+				string path;
 				if (s.StartsWith("#")) {
 					return Node(s.Substring(1), t);
 				}
-				if (s.StartsWith("res:")) {
-					return Asset(s_res, s.Substring(4), t);
-				}
-				if (s.StartsWith("asset:")) {
-					return Asset(m_src, Dir + s.Substring(6), t);
+				if (Locate(s, out src, out path)) {
+					return Asset(src, path, t);
 				}
 				Problem("bad reference " + s);
 				return null;
@@ -150,15 +147,10 @@ namespace UnityEngine
 			// "res:Path" or "asset:Name" for a [Serializable] class: that .json file, or a default instance.
 			internal object Record(string s, Type t)
 			{
-				Source src = s.StartsWith("res:") ? s_res : m_src;
-				string path = s.StartsWith("res:") ? s.Substring(4) : s.StartsWith("asset:") ? Dir + s.Substring(6) : null;
-				string key = path == null ? null : src.Find(path, ".json");
-				if (key == null) {
-					return Serial.New(t);
-				}
-				using (JsonDocument doc = JsonDocument.Parse(src.Read(key))) {
-					return Serial.Read(doc.RootElement, t, new Ctx(src, path), null);
-				}
+				Source src;
+				string path;
+				string key = Locate(s, out src, out path) ? src.Find(path, ".json") : null;
+				return Serial.FromJson(key == null ? null : src.Read(key), t, new Ctx(src, path));
 			}
 
 			private Object Node(string path, Type t)
@@ -292,7 +284,7 @@ namespace UnityEngine
 							len = doc.RootElement.GetProperty("length").GetSingle();
 						}
 					}
-					return AudioClip.Create("", (int)Math.Round(len * 44100), 1, 44100, false);
+					return new AudioClip(len);
 				});
 			}
 			if (t == typeof(Material)) {
@@ -300,15 +292,7 @@ namespace UnityEngine
 			}
 			// Any other asset class (e.g. skeleton data): its fields from Path.json, or a default instance.
 			if (!any && !t.IsAbstract && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)) {
-				return Cached(src, path, ".json", t, s => {
-					Object o = (Object)Serial.New(t);
-					if (s != null) {
-						using (JsonDocument doc = JsonDocument.Parse(s)) {
-							Serial.Overwrite(o, doc.RootElement, new Ctx(src, path));
-						}
-					}
-					return o;
-				});
+				return Cached(src, path, ".json", t, s => (Object)Serial.FromJson(s, t, new Ctx(src, path)));
 			}
 			return null;
 		}
@@ -375,7 +359,7 @@ namespace UnityEngine
 					ctx.m_roots.Add(ctx.Build(n, null));
 				}
 				ctx.Apply();
-				Serial.CloneGroup(ctx.m_roots, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), null, false);
+				Serial.CloneGroup(ctx.m_roots, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), false);
 			}
 		}
 
@@ -388,12 +372,9 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance) { return Loader.Asset(Loader.s_res, path, systemTypeInstance); }
 
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { m_asset = Load(path, type) }; }
 
 		// Nothing to free here; the operation completes in the next frame.
@@ -416,10 +397,7 @@ namespace UnityEngine
 				AssetBundle ab = new AssetBundle();
 				using (JsonDocument doc = JsonDocument.Parse(binary)) {
 					foreach (JsonProperty p in doc.RootElement.EnumerateObject()) {
-						string content = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
-						string full = p.Name.ToLowerInvariant();
-						files[full] = content;
-						files.TryAdd(full.Substring(full.LastIndexOf('/') + 1), content);
+						files[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
 						ab.m_first = ab.m_first ?? p.Name;
 					}
 				}
@@ -434,7 +412,6 @@ namespace UnityEngine
 		public Object mainAsset { get { return m_first == null ? null : LoadAsset(m_first); } }
 
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
 
 		public Object LoadAsset(string name, Type type)
 		{

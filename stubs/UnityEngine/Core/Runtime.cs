@@ -10,31 +10,13 @@ namespace UnityEngine
 	{
 		internal const float Step = 1f / 30f;
 		internal static int s_frame;
-		internal static double s_time, s_unscaled;
-		private static float s_scale = 1f;
 
-		public static float deltaTime { get { return Step * s_scale; } }
+		internal static double s_time { get { return s_frame * (double)Step; } }
+		public static float deltaTime { get { return Step; } }
 		public static float unscaledDeltaTime { get { return Step; } }
 		public static float time { get { return (float)s_time; } }
-		public static float unscaledTime { get { return (float)s_unscaled; } }
 		// Game time too, so that runs repeat exactly.
-		public static float realtimeSinceStartup { get { return (float)s_unscaled; } }
-		public static int frameCount { get { return s_frame; } }
-		public static float timeScale { get { return s_scale; } set { s_scale = value; } }
-
-		internal static void Advance()
-		{
-			s_frame++;
-			s_time += Step * s_scale;
-			s_unscaled += Step;
-		}
-
-		internal static void Reset()
-		{
-			s_frame = 0;
-			s_time = s_unscaled = 0;
-			s_scale = 1f;
-		}
+		public static float realtimeSinceStartup { get { return (float)s_time; } }
 	}
 
 	public static class Screen
@@ -82,8 +64,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
-
 		private static void Write(LogType type, object message)
 		{
 			if (Environment.GetEnvironmentVariable("GAME_LOG") != null) {
@@ -98,7 +78,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(LogType.Error, message); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
 		// There is no editor to pause and no scene view to draw in.
 		public static void Break() { }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -116,7 +95,6 @@ namespace UnityEngine
 
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static int touchCount { get { return s_touching ? 1 : 0; } }
-		public static Touch[] touches { get { return s_touching ? new Touch[] { s_touch } : new Touch[0]; } }
 
 		public static Touch GetTouch(int index)
 		{
@@ -132,8 +110,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_touching && s_touch.phase == TouchPhase.Ended; }
 
 		// A key from the host is pressed and released within one frame.
-		public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return s_keys.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_keys.Contains(key); }
 
 		internal static void Queue(int kind, Vector2 pos) { s_events.Enqueue(new KeyValuePair<int, Vector2>(kind, pos)); }
@@ -148,17 +124,13 @@ namespace UnityEngine
 				s_touching = false;
 			}
 			Touch t = s_touch;
-			t.deltaPosition = Vector2.zero;
-			t.deltaTime = Time.deltaTime;
 			if (s_events.Count > 0) {
 				KeyValuePair<int, Vector2> e = s_events.Dequeue();
 				if (e.Key == 0) {
 					s_touching = true;
 					t.phase = TouchPhase.Began;
-					t.tapCount = 1;
 				} else if (e.Key == 1 && s_touching) {
 					t.phase = TouchPhase.Moved;
-					t.deltaPosition = e.Value - t.position;
 				} else if (e.Key == 2 && s_touching) {
 					t.phase = TouchPhase.Ended;
 				}

@@ -88,7 +88,7 @@ namespace UnityEngine
 
 		// Clones the trees together (one map, so references between them are remapped), then puts them in
 		// the scene and wakes them.
-		internal static GameObject[] CloneGroup(IList<GameObject> originals, Dictionary<object, object> map, Transform parent, bool suffix)
+		internal static GameObject[] CloneGroup(IList<GameObject> originals, Dictionary<object, object> map, bool suffix)
 		{
 			GameObject[] res = new GameObject[originals.Count];
 			List<Component> sources = new List<Component>();
@@ -109,12 +109,7 @@ namespace UnityEngine
 				if (suffix) {
 					go.m_name += "(Clone)";
 				}
-				if (parent != null) {
-					go.m_transform.m_parent = parent;
-					parent.m_children.Add(go.m_transform);
-				} else {
-					Engine.s_roots.Add(go);
-				}
+				Engine.s_roots.Add(go);
 				Engine.EnterScene(go);
 			}
 			foreach (GameObject go in res) {
@@ -236,13 +231,35 @@ namespace UnityEngine
 			return false;
 		}
 
+		// For the loader (ctx given), a component's "type" names its class, and a key that cannot be set is
+		// reported and skipped; JsonUtility ignores unknown keys.
 		internal static void Overwrite(object obj, JsonElement json, Loader.Ctx ctx)
 		{
 			foreach (JsonProperty p in json.EnumerateObject()) {
-				if (!Set(obj, p.Name, p.Value, ctx) && ctx != null) {
-					ctx.Problem("no field or property '" + p.Name + "' on " + obj.GetType().Name);
+				if (ctx == null) {
+					Set(obj, p.Name, p.Value, null);
+				} else if (p.Name != "type" || !(obj is Component)) {
+					try {
+						if (!Set(obj, p.Name, p.Value, ctx)) {
+							ctx.Problem("no field or property '" + p.Name + "' on " + obj.GetType().Name);
+						}
+					} catch (Exception ex) {
+						ctx.Problem(p.Name + " on " + obj.GetType().Name + ": " + ex.Message);
+					}
 				}
 			}
+		}
+
+		// A t with the fields of the JSON text s, or a default one when s is null.
+		internal static object FromJson(string s, Type t, Loader.Ctx ctx)
+		{
+			object o = New(t);
+			if (s != null) {
+				using (JsonDocument doc = JsonDocument.Parse(s)) {
+					Overwrite(o, doc.RootElement, ctx);
+				}
+			}
+			return o;
 		}
 
 		private static float[] Floats(JsonElement v)
@@ -288,22 +305,12 @@ namespace UnityEngine
 				if (t == typeof(Vector3)) {
 					return new Vector3(At(f, 0, 0f), At(f, 1, 0f), At(f, 2, 0f));
 				}
-				if (t == typeof(Vector4)) {
-					return new Vector4(At(f, 0, 0f), At(f, 1, 0f), At(f, 2, 0f), At(f, 3, 0f));
-				}
-				if (t == typeof(Quaternion)) {
-					return f.Length == 4 ? new Quaternion(f[0], f[1], f[2], f[3]) : Quaternion.Euler(At(f, 0, 0f), At(f, 1, 0f), At(f, 2, 0f));
-				}
-				if (t == typeof(Color) || t == typeof(Color32)) {
-					Color c = new Color(At(f, 0, 0f), At(f, 1, 0f), At(f, 2, 0f), At(f, 3, 1f));
-					return t == typeof(Color) ? (object)c : (Color32)c;
+				if (t == typeof(Color)) {
+					return new Color(At(f, 0, 0f), At(f, 1, 0f), At(f, 2, 0f), At(f, 3, 1f));
 				}
 				if (t == typeof(Rect)) {
 					return new Rect(At(f, 0, 0f), At(f, 1, 0f), At(f, 2, 0f), At(f, 3, 0f));
 				}
-			}
-			if (t == typeof(LayerMask) && k == JsonValueKind.Number) {
-				return (LayerMask)v.GetInt32();
 			}
 			Type e = ElementType(t);
 			if (e != null && k == JsonValueKind.Array) {
@@ -395,26 +402,10 @@ namespace UnityEngine
 {
 	public static class JsonUtility
 	{
-		public static string ToJson(object obj) { return Serial.ToJson(obj, false); }
 		public static string ToJson(object obj, bool prettyPrint) { return Serial.ToJson(obj, prettyPrint); }
 		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
 
-		public static object FromJson(string json, Type type)
-		{
-			if (string.IsNullOrEmpty(json)) {
-				return null;
-			}
-			object obj = Serial.New(type);
-			FromJsonOverwrite(json, obj);
-			return obj;
-		}
-
-		// Unknown keys are ignored; missing keys keep what the object holds.
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			using (JsonDocument doc = JsonDocument.Parse(json)) {
-				Serial.Overwrite(objectToOverwrite, doc.RootElement, null);
-			}
-		}
+		// Unknown keys are ignored.
+		public static object FromJson(string json, Type type) { return string.IsNullOrEmpty(json) ? null : Serial.FromJson(json, type, null); }
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Transform (engine stand-in): the hierarchy and local/world position, rotation, scale.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,7 +17,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_pos; } set { m_pos = value; } }
 		public Quaternion localRotation { get { return m_rot; } set { m_rot = value; } }
 		public Vector3 localScale { get { return m_scale; } set { m_scale = value; } }
-		public Vector3 localEulerAngles { get { return m_rot.eulerAngles; } set { m_rot = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -30,7 +28,6 @@ namespace UnityEngine
 			get { return m_parent == null ? m_rot : m_parent.rotation * m_rot; }
 			set { m_rot = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_parent == null ? m_scale : Vector3.Scale(m_parent.lossyScale, m_scale); } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -38,14 +35,12 @@ namespace UnityEngine
 			Vector3 w = m_pos + m_rot * Vector3.Scale(m_scale, p);
 			return m_parent == null ? w : m_parent.TransformPoint(w);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 l = Quaternion.Inverse(m_rot) * ((m_parent == null ? p : m_parent.InverseTransformPoint(p)) - m_pos);
 			return new Vector3(Div(l.x, m_scale.x), Div(l.y, m_scale.y), Div(l.z, m_scale.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 
 		private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
@@ -53,7 +48,6 @@ namespace UnityEngine
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -109,36 +103,6 @@ namespace UnityEngine
 				t = next;
 			}
 			return t;
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent) {
-				if (t == parent) {
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public int GetSiblingIndex() { return m_parent == null ? Engine.s_roots.IndexOf(m_go) : m_parent.m_children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_parent == null) {
-				return;
-			}
-			m_parent.m_children.Remove(this);
-			m_parent.m_children.Insert(Math.Max(0, Math.Min(index, m_parent.m_children.Count)), this);
-		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public void DetachChildren()
-		{
-			while (m_children.Count > 0) {
-				m_children[0].SetParent(null, true);
-			}
 		}
 
 		// Walks the live child list by index, as Unity's enumerator does.

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour m_owner;
-		internal readonly IEnumerator m_root;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_wait;
 		internal int m_frame;
@@ -22,7 +21,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			m_owner = owner;
-			m_root = root;
 			m_stack.Push(root);
 		}
 	}
@@ -37,19 +35,15 @@ namespace UnityEngine
 	{
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
+	public abstract class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
 	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		private readonly int m_doneFrame = Time.s_frame + 1;
 		public bool isDone { get { return Time.s_frame >= m_doneFrame; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		internal AsyncOperation() { }
 	}
 

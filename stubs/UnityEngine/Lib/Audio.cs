@@ -3,22 +3,9 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		private AudioClip() { }
+		internal AudioClip(float length) { this.length = length; }
 
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
-		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			AudioClip c = new AudioClip();
-			c.name = name;
-			c.samples = lengthSamples;
-			c.channels = channels;
-			c.frequency = frequency;
-			return c;
-		}
+		public float length { get; }
 	}
 
 	public class AudioSource : Behaviour
@@ -65,27 +52,6 @@ namespace UnityEngine
 					Stop();
 				}
 				return m_playing && !m_paused && (m_loop || Time.time - m_startTime < m_clip.length);
-			}
-		}
-
-		// Playback position in seconds.
-		public float time
-		{
-			get
-			{
-				if (!m_playing || m_clip == null) {
-					return 0f;
-				}
-				float t = m_paused ? m_pausedAt : Time.time - m_startTime;
-				return m_loop ? Mathf.Repeat(t, m_clip.length) : Mathf.Min(t, m_clip.length);
-			}
-			set
-			{
-				if (m_paused) {
-					m_pausedAt = value;
-				} else {
-					m_startTime = Time.time - value;
-				}
 			}
 		}
 
@@ -139,9 +105,6 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		private static float s_volume = 1f;
-
-		public static float volume { get { return s_volume; } set { s_volume = value; } }
-		public static bool pause { get; set; }
+		public static float volume { get; set; } = 1f;
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		private readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
-		private readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
 
 		internal Renderer m_owner;
 
@@ -42,51 +41,19 @@ namespace UnityEngine
 			shader = source.shader;
 			m_floats = new Dictionary<string, float>(source.m_floats);
 			m_textures = new Dictionary<string, Texture>(source.m_textures);
-			m_colors = new Dictionary<string, Color>(source.m_colors);
 		}
-
-		internal override Object CloneAsset() { return new Material(this); }
-
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		public void SetFloat(string name, float value) { m_floats[name] = value; }
 		public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetTexture(string name, Texture value) { m_textures[name] = value; }
-		public Texture GetTexture(string name) { Texture v; return m_textures.TryGetValue(name, out v) ? v : null; }
-		public void SetColor(string name, Color value) { m_colors[name] = value; }
-		public Color GetColor(string name) { Color v; return m_colors.TryGetValue(name, out v) ? v : Color.white; }
-		public bool HasProperty(string name) { return m_floats.ContainsKey(name) || m_textures.ContainsKey(name) || m_colors.ContainsKey(name); }
 	}
 
 	public class Renderer : Component
 	{
 		[SerializeField] private Material[] m_materials = new Material[0];
-		[SerializeField] private bool m_enabled = true;
 		[SerializeField] private int m_sortingOrder;
-		[SerializeField] private string m_sortingLayerName = "Default";
 
-		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public int sortingOrder { get { return m_sortingOrder; } set { m_sortingOrder = value; } }
-		public string sortingLayerName { get { return m_sortingLayerName; } set { m_sortingLayerName = value; } }
-
-		public Material sharedMaterial
-		{
-			get { return m_materials.Length > 0 ? m_materials[0] : null; }
-			set
-			{
-				if (m_materials.Length == 0) {
-					m_materials = new Material[1];
-				}
-				m_materials[0] = value;
-			}
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_materials.Clone(); }
-			set { m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
-		}
 
 		// The first read makes this renderer's own copy, as Unity; a renderer with none gets a default one.
 		public Material material
@@ -98,7 +65,13 @@ namespace UnityEngine
 				}
 				return Own(0);
 			}
-			set { sharedMaterial = value; }
+			set
+			{
+				if (m_materials.Length == 0) {
+					m_materials = new Material[1];
+				}
+				m_materials[0] = value;
+			}
 		}
 
 		public Material[] materials
@@ -111,7 +84,7 @@ namespace UnityEngine
 				}
 				return res;
 			}
-			set { sharedMaterials = value; }
+			set { m_materials = value == null ? new Material[0] : (Material[])value.Clone(); }
 		}
 
 		private Material Own(int i)

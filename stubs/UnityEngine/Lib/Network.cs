@@ -81,14 +81,11 @@ namespace UnityEngine
 		private bool m_bundleLoaded;
 		private AssetBundle m_bundle;
 
-		public string url { get; private set; }
-
 		public WWW(string url) : this(url, null) { }
 
 		// cacheFile: where a successful download is stored (LoadFromCacheOrDownload).
 		private WWW(string url, string cacheFile)
 		{
-			this.url = url;
 			string error;
 			Uri target = HostNetwork.Resolve(url, out error);
 			if (target == null) {
@@ -109,7 +106,6 @@ namespace UnityEngine
 				return new WWW(url, path);
 			}
 			WWW w = new WWW();
-			w.url = url;
 			try {
 				w.m_bytes = File.ReadAllBytes(path);
 				w.Finish(null);
@@ -210,9 +206,8 @@ namespace UnityEngine
 
 	public static class Caching
 	{
-		private static bool s_enabled = true;
-
-		public static bool enabled { get { return s_enabled; } set { s_enabled = value; } }
+		// Always on and ready here.
+		public static bool enabled { get { return true; } }
 		public static bool ready { get { return true; } }
 
 		private static string Folder { get { return Path.Combine(Application.persistentDataPath, "Caching"); } }

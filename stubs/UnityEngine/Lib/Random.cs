@@ -7,9 +7,6 @@ namespace UnityEngine
 
 		public static void InitState(int seed) { s_rng = new System.Random(seed); }
 
-		// [0, 1], both ends included as Unity's.
-		public static float value { get { return (float)(s_rng.Next(0, 16777217) / 16777216.0); } }
-
 		// Max exclusive; equal bounds give min; reversed bounds give a value in (max, min].
 		public static int Range(int min, int max)
 		{
@@ -18,8 +15,5 @@ namespace UnityEngine
 			}
 			return min < max ? s_rng.Next(min, max) : min - s_rng.Next(0, min - max);
 		}
-
-		// Both ends included.
-		public static float Range(float min, float max) { return min + (max - min) * value; }
 	}
 }

@@ -14,10 +14,6 @@ namespace UnityEngine
 		private Color[] m_pixels;
 		private bool m_readable = true;
 
-		public TextureFormat format { get; private set; }
-
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
 			if (width <= 0 || height <= 0) {
@@ -25,13 +21,12 @@ namespace UnityEngine
 			}
 			this.width = width;
 			this.height = height;
-			format = textureFormat;
 			m_pixels = new Color[width * height];
 		}
 
 		internal override Object CloneAsset()
 		{
-			Texture2D t = new Texture2D(width, height, format, false);
+			Texture2D t = new Texture2D(width, height, TextureFormat.ARGB32, false);
 			t.name = name;
 			t.m_readable = m_readable;
 			Array.Copy(m_pixels, t.m_pixels, m_pixels.Length);
@@ -67,7 +62,6 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return m_pixels[Index(x, y)]; }
-		public void SetPixel(int x, int y, Color color) { m_pixels[Index(x, y)] = color; }
 
 		public Color[] GetPixels() { return GetPixels(0); }
 		public Color[] GetPixels(int miplevel) { return GetPixels(0, 0, width, height, miplevel); }
