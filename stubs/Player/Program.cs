@@ -69,6 +69,10 @@ public static class Program
 				name = name.Substring(0, i).Trim();
 			}
 			GameObject go = name.Length > 0 ? Host.Find(name) : null;
+			// A name shared by a container and its button means the button.
+			if (go != null && !HasCollider(go)) {
+				go = m_active.Find(g => g.name == name && HasCollider(g)) ?? go;
+			}
 			if (go == null || !go.activeInHierarchy || !HasCollider(go)) {
 				Console.WriteLine("no active object: " + name);
 				return false;
