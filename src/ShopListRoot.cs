@@ -249,7 +249,7 @@ public class ShopListRoot : MonoBehaviour {
 	/// </summary>
 	private int SetupShowObjectL2( int gpIndex ){
 		int gpIndexL2 = gpIndex - 2;
-		if( gpIndexL2 < 0 ) gpIndexL2 += m_packList.Count;
+		while( gpIndexL2 < 0 ) gpIndexL2 += m_packList.Count;
 
 		int pgIndexL2 = GpIndexToPgIndex( gpIndexL2 );
 
@@ -287,7 +287,7 @@ public class ShopListRoot : MonoBehaviour {
 	/// </summary>
 	private int SetupShowObjectR2( int gpIndex ){
 		int gpIndexR2 = gpIndex + 2;
-		if( gpIndexR2 >= m_packList.Count ) gpIndexR2 -= m_packList.Count;
+		while( gpIndexR2 >= m_packList.Count ) gpIndexR2 -= m_packList.Count;
 
 		int pgIndexR2 = GpIndexToPgIndex( gpIndexR2 );
 

@@ -137,6 +137,22 @@ public class ShopTests
 	public void ShopFromTheGamePagesThroughPacksAndTheDetailPageFollowsThePack()
 	{
 		using (Play p = new Play()) {
+			// The shop from the pack list lists pack 6 alone: arrows and a swipe keep it shown.
+			p.TapPack(GamePackType.N6_color);
+			p.UntilPart(ePart.ShopList);
+			foreach (string arrow in new[] { "BtnR", "BtnL" }) {
+				p.Tap(arrow);
+				p.Until(() => !Object.FindObjectOfType<ShopListRoot>().IsMovePage() && Input.enabled);
+				Assert.Equal("packname_n6", FrameOnScreen());
+			}
+			Host.TouchDown(new Vector2(900, 400));
+			for (int x = 840; x >= 300; x -= 60) { Host.TouchMove(new Vector2(x, 400)); Host.Frame(); }
+			Host.TouchUp();
+			p.Until(() => !Object.FindObjectOfType<ShopListRoot>().IsMovePage() && Input.enabled);
+			Host.Run(1f);
+			Assert.Equal("packname_n6", FrameOnScreen());
+			p.Tap("BtnHome");
+			p.UntilPart(ePart.Title);
 			p.TapPack(GamePackType.N0_otamesi);
 			p.UntilPart(ePart.GameMain);
 			p.Tap("BtnSelect");
