@@ -15,6 +15,10 @@ public class TitlePart : PartBase
 	/// Set when the gate is passed; the menu is entered once the gate has closed.
 	/// </summary>
 	private bool m_nextMenu;
+	/// <summary>
+	/// Set once the new notice's own page has begun to load; loads after it are followed links.
+	/// </summary>
+	private bool m_newLoaded;
 
 	public override IEnumerator OnLoad()
 	{
@@ -133,6 +137,7 @@ public class TitlePart : PartBase
 		if (!isNew) { return; }
 
 		Debug.Log("TitlePart:Oshirase New");
+		m_newLoaded = false;
 		WebViewController.Instance.SetOnLoadBegin(WV_OnLoadBeginNew);
 		WebViewController.Instance.OpenWebView(UrlType.OshiraseNew, 760, 570);
 		GlobalGameData.SaveOshiraseViewDate();
@@ -140,6 +145,8 @@ public class TitlePart : PartBase
 
 	private void WV_OnLoadBeginNew(string url)
 	{
+		// The notice's own first load is not a followed link, even where it is a pack's page.
+		if (!m_newLoaded && url == NetworkController.GetUrl(UrlType.OshiraseNew)) { m_newLoaded = true; return; }
 		OnLoadBeginShopDetail(url, GAnalytics.ClickType.TOP);
 	}
 
@@ -150,7 +157,7 @@ public class TitlePart : PartBase
 
 	/// <summary>
 	/// A notice page loading a shop-listed pack's page closes the view and opens that pack's shop
-	/// detail, coming back to this screen.
+	/// detail; its back leads to the shop list, whose own way back (Shop_Back) is this screen.
 	/// </summary>
 	private void OnLoadBeginShopDetail(string url, GAnalytics.ClickType clickType)
 	{

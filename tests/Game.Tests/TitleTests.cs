@@ -70,7 +70,12 @@ public class TitleTests
 	public void APackLinkInTheNoticeOpensThatPacksShopDetail()
 	{
 		using (Play p = new Play()) {
+			// The notice is itself pack 6's shop page: it shows, and only a followed link leaves.
+			p.Server.Overrides["oshirasetop.txt"] = (System.Text.Encoding.UTF8.GetBytes("http://www.publisher.example/apps/game/shop/color.html\n"), System.DateTime.UtcNow);
+			p.Start();
 			p.UntilPart(ePart.Title);
+			Assert.Equal("http://www.publisher.example/apps/game/shop/color.html", Play.Url());
+			Assert.DoesNotContain(GoogleAnalyticsV4.instance.calls, c => c.Contains("Popup Link"));
 			UniWebView.FollowLink("http://www.publisher.example/apps/game/shop/color.html");
 			p.UntilPart(ePart.ShopDetail);
 			Assert.Equal((int)GamePackType.N6_color, GlobalGameData.Instance.GetWorkParamInt("Shop_GamePack_Type"));
