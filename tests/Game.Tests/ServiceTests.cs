@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The pack info from the server and its saved copy, sound channels.</summary>
+/// <summary>The pack info from the server and its saved copy, sound channels, the encrypted save files.</summary>
 public class ServiceTests
 {
 	static int Price()
@@ -24,6 +24,26 @@ public class ServiceTests
 			p.Start(online: false);
 			p.UntilPart(ePart.Title);
 			Assert.Equal(480, Price());
+		}
+	}
+
+	[Fact]
+	public void SavedFilesLoadBackAndAreNotPlainOnDisk()
+	{
+		using (Play p = new Play(online: false)) {
+			string bytesPath = FileUtility.GetPathUserData("save.dat"), hashPath = FileUtility.GetPathUserData("hash.txt");
+			byte[] data = System.Text.Encoding.UTF8.GetBytes("pack6,item3,cleared");
+			Assert.True(FileUtility.SaveBytesFile(bytesPath, data));
+			Assert.Equal(data, FileUtility.LoadBytesFile(bytesPath));
+			Assert.DoesNotContain("pack6", System.IO.File.ReadAllText(bytesPath));
+			var hash = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> {
+				{ "N6_color", new System.Collections.Generic.List<string> { "1", "2020/05/01" } },
+				{ "N0_otamesi", new System.Collections.Generic.List<string> { "0" } },
+			};
+			Assert.True(FileUtility.SaveHashFile(hashPath, hash));
+			Assert.Equal(hash, FileUtility.LoadHashFile(hashPath));
+			Assert.DoesNotContain("N6_color", System.IO.File.ReadAllText(hashPath));
+			Assert.Null(FileUtility.LoadBytesFile(FileUtility.GetPathUserData("missing.dat")));
 		}
 	}
 
