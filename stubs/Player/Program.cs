@@ -28,7 +28,7 @@ public static class Program
 			data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
 		}
 		Directory.CreateDirectory(data);
-		Host.Boot(data);
+		Host.Boot(data, Environment.TickCount);
 		StaticServer server = new StaticServer(Path.GetDirectoryName(Host.DataRoot));
 		server.Start();
 		string addr = "127.0.0.1:" + server.Port;
@@ -107,7 +107,10 @@ public static class Program
 			Host.TouchUp();
 			return true;
 		case "back":
-			Host.KeyUp(KeyCode.Escape);
+			// A shown web view takes the back key; only without one does the game get Escape.
+			if (!UniWebView.BackKey()) {
+				Host.KeyUp(KeyCode.Escape);
+			}
 			return true;
 		case "link":
 			if (a.Length != 2) {
@@ -182,7 +185,7 @@ public static class Program
 		}
 	}
 
-	// Runs frames until the visible state has been still for 1 s with no download under way (at most 30 s).
+	// Runs frames until the visible state has been still for 1.5 s (SettleFrames) with no download under way (at most 30 s).
 	static void Settle()
 	{
 		string last = null;

@@ -1,5 +1,6 @@
 // Stand-in for the UniWebView plug-in (2.x API): a web view that fetches and draws nothing; it records the
-// URL it is given and reports the load as begun and, one frame later, completed; it stays until destroyed.
+// URL it is given and reports the load as begun and, one frame later, completed; it stays until destroyed
+// (by the project, or by the back key while it is shown).
 using UnityEngine;
 
 // Nothing is drawn, so the margins are not kept.
@@ -67,5 +68,16 @@ public class UniWebView : MonoBehaviour
 		foreach (UniWebView v in FindObjectsOfType<UniWebView>()) {
 			v.Load(aUrl);
 		}
+	}
+
+	// For the host (the player's "back" command) and tests: the plug-in's own back-button handling, on
+	// by default, takes the back key while a web view is shown and destroys it. False when none is shown.
+	public static bool BackKey()
+	{
+		UniWebView[] views = FindObjectsOfType<UniWebView>();
+		foreach (UniWebView v in views) {
+			Destroy(v.gameObject);
+		}
+		return views.Length > 0;
 	}
 }

@@ -114,18 +114,20 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ContactOpensItsPageAndTheOverlayBackClosesIt()
+	public void ContactOpensItsPageAndTheOverlayBackOrTheBackKeyClosesIt()
 	{
 		using (Play p = new Play()) {
 			p.ToMenu();
-			p.Tap("BtnContact");
-			Assert.Equal(NetworkController.GetUrl(UrlType.Contact), Play.Url());
-			p.Tap("UI Root/WebViewBack/BtnBack");
-			Assert.Null(Play.Url());
-			Assert.Null(Host.Find("UI Root/WebViewBack"));
-			Assert.Equal(ePart.Menu, p.Part);
-			p.Tap("BtnOption");
-			p.UntilPart(ePart.Option);
+			foreach (bool key in new[] { false, true }) {
+				p.Tap("BtnContact");
+				Assert.Equal(NetworkController.GetUrl(UrlType.Contact), Play.Url());
+				if (key) { p.Back(); } else { p.Tap("UI Root/WebViewBack/BtnBack"); }
+				Assert.Null(Play.Url());
+				Assert.Null(Host.Find("UI Root/WebViewBack"));
+				Assert.Equal(ePart.Menu, p.Part);
+			}
+			p.Back();
+			p.UntilPart(ePart.Title);
 		}
 	}
 

@@ -117,9 +117,10 @@ public sealed class Play : IDisposable
 		return at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height;
 	}
 
+	/// <summary>The back key: a shown web view takes it, else the game gets Escape.</summary>
 	public void Back()
 	{
-		Host.KeyUp(KeyCode.Escape);
+		if (!UniWebView.BackKey()) { Host.KeyUp(KeyCode.Escape); }
 		Host.Run(0.5f);
 	}
 
