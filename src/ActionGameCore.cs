@@ -106,7 +106,7 @@ public class ActionGameCore : MonoBehaviour
 				Init(++m_actionIndex);
 				
 				// タップ開始
-				StartCoroutine(RunProcess());
+				m_execute = StartCoroutine(RunProcess());
 			}
 		}
 	}

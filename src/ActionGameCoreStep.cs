@@ -200,15 +200,15 @@ public class ActionGameCoreStep : MonoBehaviour
             endFlag = true;
             if ((this.m_actionDataList != null) && (0 < this.m_actionDataList.Length))
             {
-                // cnt starts at the action count and drops for each action not started or still
-                // running; any remaining count below the length means an action is still running,
-                // so the step is not over.
+                // cnt starts at the action count and drops for each action still to start or
+                // still running; any remaining count below the length means the step is not over.
+                // An action with a negative time never starts, so it does not hold the step.
                 int cnt = this.m_actionDataList.Length;
                 for (int i = 0; i < this.m_actionDataList.Length; i++)
                 {
                     if (this.m_actionDataList[i].startFlag == false)
                     {
-                        cnt--;
+                        if (0.0f <= this.m_actionDataList[i].animTime) cnt--;
                         continue;
                     }
                     if (this.m_actionDataList[i].isRunProcess == false)

@@ -112,6 +112,25 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AStepEndsWhenItsActionsHaveRunThoughOneWithoutATimeNeverStarts()
+	{
+		using (Play p = new Play()) {
+			p.UntilPart(ePart.Title);
+			ActionGameCoreStep step = new GameObject("Step").AddComponent<ActionGameCoreStep>();
+			GameObject timed = new GameObject("Timed"), untimed = new GameObject("Untimed");
+			timed.transform.SetParent(step.transform, false);
+			untimed.transform.SetParent(step.transform, false);
+			ActionGameCoreData data = timed.AddComponent<ActionGameCoreData>();
+			Play.SetField(data, "m_animTime", 0f);
+			untimed.AddComponent<ActionGameCoreData>();
+			step.Init();
+			step.StartRunProcess();
+			p.Until(() => !step.isRunProcess, 2f);
+			Assert.True(data.startFlag);
+		}
+	}
+
+	[Fact]
 	public void ChangeSlidesToTheOtherItemAndWrapsAround()
 	{
 		using (Play p = new Play()) {

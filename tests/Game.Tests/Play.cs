@@ -192,6 +192,12 @@ public sealed class Play : IDisposable
 		return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
 	}
 
+	/// <summary>Sets a field of the object, as a prefab leaving it at that value would.</summary>
+	public static void SetField(object o, string name, object value)
+	{
+		o.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(o, value);
+	}
+
 	/// <summary>The number shown by digit sprites (..._0 to ..._9), lowest digit first; hidden or missing digits are left out.</summary>
 	public static int Number(params UISprite[] digits)
 	{
