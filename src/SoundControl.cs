@@ -26,7 +26,7 @@ public class SoundControl : MonoBehaviour {
 	[Range(1,256)]
 	private int m_ChannelNumBGM = 1;				// BGM
 	[SerializeField]
-	[Range(1,512)]
+	[Range(1,256)]
 	private int m_ChannelNumSE = 8;				// SE
 	[SerializeField]
 	[Range(1,256)]
@@ -1344,9 +1344,9 @@ public class SoundControl : MonoBehaviour {
 				// フェードアウト
 				this.mFadeTimeMax = fadeTime;
 				this.mFadeTime    = 0.0f;
-				// The fade-out starts from the source's current output volume, so a fade-in still
-				// in progress continues downward from where it is.
-				this.mFadeStartVolume = this.mSource.volume;
+				// The fade-out starts from the source's current level before the master volume,
+				// so a fade-in still in progress continues downward from where it is.
+				this.mFadeStartVolume = (this.mMasterVolume > 0.0f) ? this.mSource.volume / this.mMasterVolume : this.mVolume;
 				this.mFadeEndVolume   = 0.0f;
 			}
 			else {

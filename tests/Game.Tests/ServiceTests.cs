@@ -60,6 +60,16 @@ public class ServiceTests
 			Assert.True(sc.IsPlay_PlayID(eSoundType.SE, first) && sc.IsPlay_PlayID(eSoundType.SE, second));
 			Host.Run(0.6f);
 			Assert.False(sc.IsPlay_SoundID(eSoundType.SE, eSoundPart.Part_Common, eSoundID.ID_0));
+
+			// A fade-out at half master volume starts from the level heard, not below it.
+			sc.SetMasterVolume(eSoundType.SE, 0.5f);
+			int faded = sc.Play(eSoundType.SE, eSoundPart.Part_Common, eSoundID.ID_0);
+			Host.Frame();
+			AudioSource src = Play.Playing("se_decide");
+			float heard = src.volume;
+			sc.Stop_PlayID(eSoundType.SE, faded, 0.5f);
+			Host.Frame();
+			Assert.InRange(src.volume, heard * 0.9f, heard);
 		}
 	}
 }
