@@ -44,7 +44,7 @@ public class UITextureAnimationF : MonoBehaviour
 
     protected virtual void Start() { RebuildSpriteList(); }
 
-    protected virtual void OnRenderObject()
+    protected virtual void Update()
     {
         // Needs at least two frames and a positive rate; this also keeps 1/mFPS from dividing by
         // zero.

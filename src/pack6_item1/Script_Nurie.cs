@@ -599,7 +599,7 @@ Debug.Log("[G-2]painted rate : " + rate + " ( @" + GetRestNum() + " )");
         private void FlashingRestParts(float deltaTime)
         {
             // 残りパーツがｎ以下であれば光らせる
-            if (GetRestNum() > m_flashrestPartsNum) {
+            if (0 <= m_flashrestPartsNum && GetRestNum() > m_flashrestPartsNum) {
                 if (m_flashrestSyncGuide) {
                     // guideの表示状況に合わせる
                     if (m_guideObj == null

@@ -145,8 +145,10 @@ public class CompleteAnimation : MonoBehaviour {
 	/// </summary>
 	public	void		StartAnim()
 	{
-		// Only the latest coroutine is kept; calling StartAnim twice leaves the earlier one
-		// running and unstoppable by EndAnim.
+		// Only the latest coroutine is kept; a second StartAnim stops the earlier one first.
+		if(null != m_playCoroutine) {
+			StopCoroutine( m_playCoroutine );
+		}
 		m_playCoroutine = StartCoroutine( PlayAnime() );
 	}
 

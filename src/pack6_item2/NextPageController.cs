@@ -117,7 +117,10 @@ public class NextPageController : MonoBehaviour {
 		UpdateMaterial();
 
 		// A fresh blank front texture per page, sized to the UITexture, is the target that Nurie
-		// draws the parts into.
+		// draws the parts into. The previous page's texture is released.
+		if(null != m_texFront) {
+			Destroy(m_texFront);
+		}
 		m_texFront = new Texture2D(m_uitex.width, m_uitex.height, TextureFormat.ARGB32, false);
 		m_texFront.Apply(true, false);
 

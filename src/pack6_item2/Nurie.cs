@@ -1251,7 +1251,7 @@ namespace pack6_item2
         private void FlashingRestParts(float deltaTime)
         {
             // フラッシグさせるパーツ数を越えている時は初期化して終了
-            if(m_flashrestPartsNum < GetRestNum())
+            if(0 <= m_flashrestPartsNum && m_flashrestPartsNum < GetRestNum())
             {
                 // フラッシグと塗る方向のガイドと同期させる場合
                 if(m_flashrestSyncGuide == true)

@@ -164,4 +164,21 @@ public class ColouringTests
 			Assert.True(Near(new Color(0.9f, 0.2f, 0.2f), part.color));
 		}
 	}
+
+	[Fact]
+	public void UnpaintedPartsFlashOnlyWhenFewAreLeftOrWhenAllAreAskedFor()
+	{
+		using (Play p = new Play()) {
+			PlayItem(p, 2);
+			UITexture rest = p.Find("Part1").GetComponent<UITexture>();
+			p.Tap("Color0");
+			TouchAt(Host.ScreenPoint(p.Find("Part0")));
+			Host.Run(4f);
+			Assert.Equal(Color.white, rest.color);
+
+			// -1 stands for every unpainted part.
+			Play.SetField(Object.FindObjectOfType<pack6_item2.Nurie>(), "m_flashrestPartsNum", -1);
+			p.Until(() => !Near(Color.white, rest.color), 5f);
+		}
+	}
 }
