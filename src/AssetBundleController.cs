@@ -260,7 +260,7 @@ public class AssetBundleController : MonoBehaviour {
         if (dataIndex < 0) {
             return false;
         }
-        return this.m_isDownloadProcess;
+        return this.m_dataList [dataIndex].result == 1;
     }
 
     public float GetDownloadProgress(AssetBundleID id) {

@@ -102,6 +102,11 @@ public class DialogChangeItem : DialogBase
 			}
 			break;
 			
+		case "BtnExec":
+		case "BtnClose":
+			// Left to the base handler below.
+			break;
+			
 		default:
 			GamePackType gptype = m_slRoot.GetBtnPackType();
 			int itemIndex = m_slRoot.GetBtnItemIndex(trigger.name);

@@ -98,6 +98,11 @@ public class DialogTutorial : DialogBase
 					m_scrollViewPanel.clipOffset = new Vector2(px, m_scrollViewPanel.clipOffset.y);
 				}
 			}
+			else
+			{
+				// Already exactly on a page, e.g. after a drag or spring stopped there.
+				m_pageIndex = less;
+			}
 
 			m_pageMark.markIndex = m_pageIndex;
 

@@ -197,7 +197,7 @@ public class GamePackListRoot : MonoBehaviour
 
 		float sidewidth2 = 840.0f;
 		float space3 = w - sidewidth2;
-		float space4 = w - (sidewidth2 + BTN_SIZE_SMALL);
+		float space4 = w - (sidewidth2 + BTN_SIZE_LARGE);
 		float s3 = space3 / 4.0f;
 		float s4 = space4 / 2.0f;
 		float basex3 = -(BTN_SIZE_LARGE + s3 * 1);

@@ -274,6 +274,10 @@ public class GlobalGameData : MonoBehaviour
 					// 購入済みのものを先頭に
 					list.Sort((GamePackData a, GamePackData b) =>
 					{
+						if (a == b)
+						{
+							return 0;
+						}
 						// N0_otamesi sorts after purchased packs but ahead of every unpurchased
 						// one.
 						if (a.packType == GamePackType.N0_otamesi)

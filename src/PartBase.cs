@@ -178,11 +178,11 @@ public abstract class PartBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The key is the language-mapped name, so pass the name after ChgObjectNameLanguage. A missing
-	/// key gives null.
+	/// The key is the language-mapped name, as the loaders store it. A missing key gives null.
 	/// </summary>
 	protected Object GetLoadObject_UnRegistered(string name)
 	{
+		name = ChgObjectNameLanguage(name);
 		Object tmp = null;
 		if (m_UnRegisteredObjects.TryGetValue(name, out tmp)) {
 			return tmp;

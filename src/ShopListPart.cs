@@ -112,7 +112,9 @@ public class ShopListPart : PartBase
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{
 			// Only the name of this object is read, which routes Escape through the BtnBack case.
-			StartCoroutine(OnButton(new GameObject("BtnBack")));
+			GameObject back = new GameObject("BtnBack");
+			StartCoroutine(OnButton(back));
+			Destroy(back);
 		}
 	}
 

@@ -888,6 +888,7 @@ public class ShopListRoot : MonoBehaviour {
 	//============================
 	protected UnityEngine.Object GetLoadObject_UnRegistered(string name)
 	{
+		name = PartBase.ChgObjectNameLanguage(name);
 		UnityEngine.Object obj = null;
 		if(m_UnRegisteredObjects.TryGetValue(name, out obj)) return obj;
 		return null;

@@ -504,6 +504,8 @@ namespace pack6_item0
 
 			gameEnable = true;
 			mGuideDispTime = Time.time;
+			mGuideVoice1Done = false;
+			mGuideVoice2Done = false;
 
 			go.SendMessage("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);
 		}
