@@ -53,8 +53,7 @@ public class ActionController : MonoBehaviour
 
     public bool IsQuickDownLoad()
     {
-        bool cached = AssetBundleController.Instance.IsCached(m_gpd.abID);
-        return cached;
+        return AssetBundleController.Instance.IsCached(m_gpd.abID);
     }
 
     /// <summary>

@@ -1053,26 +1053,26 @@ public class ActionGameCoreData : MonoBehaviour
 		for (int i=0; i<inList.Count; i++)
 		{
 			float	inDelay	= inList[i].delay;
-			int		size	= -1;
+			int		insertIndex	= -1;
 
 			// 挿入場所検索
 			for (int j=0; j<outList.Count; j++)
 			{
 				if (outList[j].delay < inDelay)
 				{
-					size	= j;
+					insertIndex	= j;
 					break;
 				}
 			}
 
 			// 挿入
-			if (size < 0)
+			if (insertIndex < 0)
 			{
 				outList.Add(inList[i]);
 			}
 			else
 			{
-				outList.Insert(size, inList[i]);
+				outList.Insert(insertIndex, inList[i]);
 			}
 		}
 		
@@ -1155,13 +1155,13 @@ public class ActionGameCoreData : MonoBehaviour
 	//--------------------------------------------------------------------
 	//! @brief SendMessageの戻り値
 	//--------------------------------------------------------------------
-	private void OnReturnSendMessage(int re)
+	private void OnReturnSendMessage(int resultIndex)
 	{
 		// An index outside the result list leaves the jump target unchanged but still ends the
 		// wait.
-		if(m_sendMsgResult != null && m_sendMsgResult.Length > 0 && 0 <= re && re < m_sendMsgResult.Length)
+		if(m_sendMsgResult != null && m_sendMsgResult.Length > 0 && 0 <= resultIndex && resultIndex < m_sendMsgResult.Length)
 		{
-			m_gotoStep	= m_sendMsgResult[re];
+			m_gotoStep	= m_sendMsgResult[resultIndex];
 		}
 		m_sendMsgReturnFlag = true;
 	}

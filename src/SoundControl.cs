@@ -113,7 +113,7 @@ public class SoundControl : MonoBehaviour {
 		if (m_Data.ContainsKey(part) == true && m_Data[part].GetInstanceID() == sd.GetInstanceID()) {
 			// Stops every channel of this part in each of the three types, immediately and with no
 			// fade.
-			for (int type = 0; type < 3; type += 1) {
+			for (int type = 0; type < (int)eSoundType.NUMMAX; type += 1) {
 				this.Stop( (eSoundType)type, part );
 			}
 			m_Data.Remove(part);
@@ -173,20 +173,20 @@ public class SoundControl : MonoBehaviour {
 	/* ----------------------------------------------------------------- */
 	private void InitChannel() {
 
-		m_Channel = new SoundControl.ChannelData[ 3 ][];
-		m_MasterVolume = new float[ 3 ];
+		m_Channel = new SoundControl.ChannelData[ (int)eSoundType.NUMMAX ][];
+		m_MasterVolume = new float[ (int)eSoundType.NUMMAX ];
 
-		for (int type = 0, tnum = 3; type < tnum; type += 1) {
+		for (int type = 0, tnum = (int)eSoundType.NUMMAX; type < tnum; type += 1) {
 
 			m_MasterVolume[type] = 1.0f;
 
-			if (type == 0) {
+			if (type == (int)eSoundType.BGM) {
 				m_Channel[type] = new SoundControl.ChannelData[m_ChannelNumBGM];
 			}
-			else if (type == 1) {
+			else if (type == (int)eSoundType.SE) {
 				m_Channel[type] = new SoundControl.ChannelData[m_ChannelNumSE];
 			}
-			else if (type == 2) {
+			else if (type == (int)eSoundType.VOICE) {
 				m_Channel[type] = new SoundControl.ChannelData[m_ChannelNumVOICE];
 			}
 
@@ -978,7 +978,7 @@ public class SoundControl : MonoBehaviour {
 			if (prefab != null) {
 				wgo = Instantiate(prefab) as GameObject;
 
-				if ((int)type == 0) {
+				if (type == eSoundType.BGM) {
 					wgo.name = "audio_bgm_" + index;
 				}
 				else if (type == eSoundType.SE) {
@@ -996,7 +996,7 @@ public class SoundControl : MonoBehaviour {
 			else {
 
 				// 手動で作る
-				if ((int)type == 0) {
+				if (type == eSoundType.BGM) {
 					wgo = new GameObject("audio_bgm_" + index);
 				}
 				else if (type == eSoundType.SE) {
@@ -1071,7 +1071,7 @@ public class SoundControl : MonoBehaviour {
 			// プレファブから
 			wgo = Object.Instantiate(original.mGameObj);
 
-			if ((int)type == 0) {
+			if (type == eSoundType.BGM) {
 				wgo.name = "audio_bgm_" + index;
 			}
 			else if (type == eSoundType.SE) {
