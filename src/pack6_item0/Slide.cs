@@ -193,85 +193,82 @@ namespace pack6_item0
 			// Timed states are checked in a fixed priority, and only one runs per frame. Touch
 			// input is read only when none of them is active.
 			if (mTapUpTime >= 0){
-				float now = Time.time;
-				float pass = now-mTapUpTime;
+				float pass = Time.time-mTapUpTime;
 				float MAX = 0.5f;
-				float dx = mLeftX;
-				float dy = mRightX;
+				float leftX = mLeftX;
+				float rightX = mRightX;
 				if (pass <= MAX){
 					// Plays a damped-looking bounce of up to 20 units that rises and falls three
 					// times within 0.5 s.
-					dx = mLeftX + (-Mathf.Cos(pass/MAX*Mathf.PI*2f*3f)+1f)*10f;
-					dy = mRightX - (-Mathf.Cos(pass/MAX*Mathf.PI*2f*3f)+1f)*10f;
+					leftX = mLeftX + (-Mathf.Cos(pass/MAX*Mathf.PI*2f*3f)+1f)*10f;
+					rightX = mRightX - (-Mathf.Cos(pass/MAX*Mathf.PI*2f*3f)+1f)*10f;
 				} else {
 					mTapUpTime = -1f;
 					DispGuide();
 				}
-				SetPanel(dx, dy);
+				SetPanel(leftX, rightX);
 			}
 			else
 			if (mFitTimeLeft >= 0){
-				float now = Time.time;
-				float pass = now-mFitTimeLeft;
+				float pass = Time.time-mFitTimeLeft;
 				float MAX = 0.5f;
-				float dx = mLeftX;
+				float leftX = mLeftX;
 				if (pass <= MAX){
 					// Pushes the left panel outward by up to 50 units, with four bumps in 0.5 s.
 					// The stored position is then pinned to -slideMax.
-					dx = mLeftX-Mathf.Abs(Mathf.Sin(pass/MAX*Mathf.PI*2f*2f))*50f;
+					leftX = mLeftX-Mathf.Abs(Mathf.Sin(pass/MAX*Mathf.PI*2f*2f))*50f;
 				} else {
 					mLeftX = -slideMax;
 					mFitTimeLeft = -1f;
 					DispGuide();
 				}
-				SetPanel(dx, mRightX);
+				SetPanel(leftX, mRightX);
 			}
 			else
 			if (mFitTimeRight >= 0){
-				float now = Time.time;
-				float pass = now-mFitTimeRight;
+				float pass = Time.time-mFitTimeRight;
 				float MAX = 0.5f;
-				float dy = mRightX;
+				float rightX = mRightX;
 				if (pass <= MAX){
-					dy = mRightX+Mathf.Abs(Mathf.Sin(pass/MAX*Mathf.PI*2f*2f))*50f;
+					rightX = mRightX+Mathf.Abs(Mathf.Sin(pass/MAX*Mathf.PI*2f*2f))*50f;
 				} else {
 					mRightX = slideMax;
 					mFitTimeRight = -1f;
 					DispGuide();
 				}
-				SetPanel(mLeftX, dy);
+				SetPanel(mLeftX, rightX);
 			}
 			else
 			if (mUpTimeLeft >= 0){
-				float dx = mLeftX;
-				dx += Time.deltaTime * 500f;
+				float leftX = mLeftX;
+				leftX += Time.deltaTime * 500f;
 				// Overshooting -slideMax in one frame is clamped back to it. The side is then
 				// finished and the fit wobble follows.
-				if (dx >= -slideMax){
+				if (leftX >= -slideMax){
 					mUpTimeLeft = -1f;
-					dx = -slideMax;
+					leftX = -slideMax;
 					guideLeft.SetActive(false);
 					mLeftFinish = true;
 					mFitTimeLeft = Time.time;
 					DispGuide();
 				}
-				mLeftX = dx;
+				mLeftX = leftX;
 				SetPanel(mLeftX, mRightX);
 			}
 			else
 			if (mUpTimeRight >= 0){
-				float dy = mRightX;
-				dy -= Time.deltaTime * 500f;
+				float rightX = mRightX;
+				rightX -= Time.deltaTime * 500f;
 				// Mirror of the left slide-in. It clamps to slideMax and finishes the right side.
-				if (dy <= slideMax){
+				if (rightX <= slideMax){
 					mUpTimeRight = -1f;
-					dy = slideMax;
+					rightX = slideMax;
 					guideRight.SetActive(false);
 					mRightFinish = true;
 					mFitTimeRight = Time.time;
 					DispGuide();
 				}
-				mRightX = dy;
+				mRightX = rightX;
 				SetPanel(mLeftX, mRightX);
 			}
 			else
@@ -303,24 +300,24 @@ namespace pack6_item0
 					float move = point.x*720f/2f;
 					if (mLeftMove){
 						if (!mLeftFinish){
-							float dx = mStartLeftX+(move-mStartX);
+							float leftX = mStartLeftX+(move-mStartX);
 							// The left panel is clamped so it can't pass -slideMax. The next check
 							// keeps it from moving back outward, so a drag only moves it inward.
-							if (dx > -slideMax){
-								dx = -slideMax;
+							if (leftX > -slideMax){
+								leftX = -slideMax;
 							}
-							if (dx < mLeftX){
-								dx = mLeftX;
+							if (leftX < mLeftX){
+								leftX = mLeftX;
 							}
 							// Any real movement requests the slide sound and marks both guide
 							// voices done. A player who has started dragging gets no spoken hint.
-							if (mLeftX != dx){
+							if (mLeftX != leftX){
 								mSlideSe = true;
 								mSlideSeDone = false;
 								mGuideVoice1Done = true;
 								mGuideVoice2Done = true;
 							}
-							mLeftX = dx;
+							mLeftX = leftX;
 							// An exact hit on the end point finishes the side right away and
 							// starts the fit wobble. Without the release-time snap, a panel would
 							// need an exact hit.
@@ -333,22 +330,22 @@ namespace pack6_item0
 					}
 					else {
 						if (!mRightFinish){
-							float dy = mStartRightX+(move-mStartX);
+							float rightX = mStartRightX+(move-mStartX);
 							// Mirror of the left clamp: the right panel stops at slideMax and
 							// never moves back outward.
-							if (dy < slideMax){
-								dy = slideMax;
+							if (rightX < slideMax){
+								rightX = slideMax;
 							}
-							if (dy > mRightX){
-								dy = mRightX;
+							if (rightX > mRightX){
+								rightX = mRightX;
 							}
-							if (mRightX != dy){
+							if (mRightX != rightX){
 								mSlideSe = true;
 								mSlideSeDone = false;
 								mGuideVoice1Done = true;
 								mGuideVoice2Done = true;
 							}
-							mRightX = dy;
+							mRightX = rightX;
 							if (mRightX == slideMax){
 								mFitTimeRight = Time.time;
 								mRightFinish = true;
@@ -423,12 +420,12 @@ namespace pack6_item0
 		{
 			// Arrow and finger for a side appear only when no bounce, slide-in or fit animation is
 			// pending and that side is not yet finished.
-			bool a = (mUpTimeLeft < 0) && (mUpTimeRight < 0) && (mFitTimeLeft < 0) && (mFitTimeRight < 0) && (mTapUpTime < 0) && !mLeftFinish;
-			bool b = (mUpTimeLeft < 0) && (mUpTimeRight < 0) && (mFitTimeLeft < 0) && (mFitTimeRight < 0) && (mTapUpTime < 0) && !mRightFinish;
-			if (arrowLeft != null) arrowLeft.SetActive(a);
-			if (arrowRight != null) arrowRight.SetActive(b);
-			fingerLeft.SetActive(a);
-			fingerRight.SetActive(b);
+			bool showLeft = (mUpTimeLeft < 0) && (mUpTimeRight < 0) && (mFitTimeLeft < 0) && (mFitTimeRight < 0) && (mTapUpTime < 0) && !mLeftFinish;
+			bool showRight = (mUpTimeLeft < 0) && (mUpTimeRight < 0) && (mFitTimeLeft < 0) && (mFitTimeRight < 0) && (mTapUpTime < 0) && !mRightFinish;
+			if (arrowLeft != null) arrowLeft.SetActive(showLeft);
+			if (arrowRight != null) arrowRight.SetActive(showRight);
+			fingerLeft.SetActive(showLeft);
+			fingerRight.SetActive(showRight);
 		}
 		
 		/// <summary>
@@ -515,93 +512,92 @@ namespace pack6_item0
 			// Input is blocked while colours and animations are being reassigned.
 			gameEnable = false;
 
-			int right = Random.Range(0,4);
-			int left = Random.Range(0,4);
-			while (right == left){
-				left = Random.Range(0,4);
+			int leftColor = Random.Range(0,4);
+			int rightColor = Random.Range(0,4);
+			while (leftColor == rightColor){
+				rightColor = Random.Range(0,4);
 			}
 			// Rerolls until the pair differs from the previous round in either order. The same two
 			// colours never come up twice in a row, even with sides swapped.
-			while (mPrevLeft == right && mPrevRight == left || mPrevLeft == left && mPrevRight == right){
-				right = Random.Range(0,4);
-				left = Random.Range(0,4);
-				while (right == left){
-					left = Random.Range(0,4);
+			while (mPrevLeft == leftColor && mPrevRight == rightColor || mPrevLeft == rightColor && mPrevRight == leftColor){
+				leftColor = Random.Range(0,4);
+				rightColor = Random.Range(0,4);
+				while (leftColor == rightColor){
+					rightColor = Random.Range(0,4);
 				}
 			}
-			// Stored crosswise, matching the crosswise comparison in the loop above.
-			mPrevLeft = right;
-			mPrevRight = left;
+			mPrevLeft = leftColor;
+			mPrevRight = rightColor;
 
-			mRightColor = left;
-			mLeftColor = right;
-			colorLeft1.GetComponent<UISprite>().color = colorSrc1[right];
-			colorLeft2.GetComponent<UISprite>().color = colorSrc2[right];
-			colorRight1.GetComponent<UISprite>().color = colorSrc1[left];
-			colorRight2.GetComponent<UISprite>().color = colorSrc2[left];
+			mRightColor = rightColor;
+			mLeftColor = leftColor;
+			colorLeft1.GetComponent<UISprite>().color = colorSrc1[leftColor];
+			colorLeft2.GetComponent<UISprite>().color = colorSrc2[leftColor];
+			colorRight1.GetComponent<UISprite>().color = colorSrc1[rightColor];
+			colorRight2.GetComponent<UISprite>().color = colorSrc2[rightColor];
 
-			mOverColor = colorOver[right, left];
+			mOverColor = colorOver[leftColor, rightColor];
 			back.GetComponent<UISprite>().color = mOverColor;
 
 			// The table is symmetric, so side order doesn't change the result. Its -1 diagonal is
 			// never reached because the two sides always differ.
-			mResult = resultCode[right, left];
+			mResult = resultCode[leftColor, rightColor];
 
 			// Each panel's sound follows its own base colour.
-			dataFadeLeft2.SetSndId(soundIdSrc[right]);
-			dataFadeRight2.SetSndId(soundIdSrc[left]);
+			dataFadeLeft2.SetSndId(soundIdSrc[leftColor]);
+			dataFadeRight2.SetSndId(soundIdSrc[rightColor]);
 
-			GameObject ev1_anim1_ob = null;
-			string ev2_anim1_name = null;
+			GameObject charaObj = null;
+			string charaName = null;
 			// A random side is kept for results 0 and 4. The other results pick R or L from which
 			// side holds a given colour.
 			string anim_suffix = Random.Range(0, 2) != 0 ? "R" : "L";
 			switch(mResult) {
 				case 0:
-					ev1_anim1_ob = animBaikin1;
-					ev2_anim1_name = "baikin";
-					spineAnimMurasaki2.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_action01");
-					spineAnimMurasaki3.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_loop01");
+					charaObj = animBaikin1;
+					charaName = "baikin";
+					spineAnimMurasaki2.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_action01");
+					spineAnimMurasaki3.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_loop01");
 					break;
 				case 1:
-					ev1_anim1_ob = animDokin1;
-					ev2_anim1_name = "dokin";
-					anim_suffix = right != 0 ? "L" : "R";
-					spineAnimOrange2.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_action01");
-					spineAnimOrange3.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_loop01");
+					charaObj = animDokin1;
+					charaName = "dokin";
+					anim_suffix = leftColor != 0 ? "L" : "R";
+					spineAnimOrange2.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_action01");
+					spineAnimOrange3.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_loop01");
 					break;
 				case 2:
-					ev1_anim1_ob = animAkatyan1;
-					ev2_anim1_name = "akatyan";
-					anim_suffix = right != 0 ? "L" : "R";
-					spineAnimMomoiro2.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_action01");
-					spineAnimMomoiro3.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_loop01");
+					charaObj = animAkatyan1;
+					charaName = "akatyan";
+					anim_suffix = leftColor != 0 ? "L" : "R";
+					spineAnimMomoiro2.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_action01");
+					spineAnimMomoiro3.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_loop01");
 					break;
 				case 3:
-					ev1_anim1_ob = animKokin1;
-					ev2_anim1_name = "kokin";
-					anim_suffix = right != 1 ? "L" : "R";
-					spineAnimMizuiro2.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_action01");
-					spineAnimMizuiro3.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_loop01");
+					charaObj = animKokin1;
+					charaName = "kokin";
+					anim_suffix = leftColor != 1 ? "L" : "R";
+					spineAnimMizuiro2.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_action01");
+					spineAnimMizuiro3.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_loop01");
 					break;
 				case 4:
-					ev1_anim1_ob = animMeron1;
-					ev2_anim1_name = "meron";
-					spineAnimMidori2.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_action01");
-					spineAnimMidori3.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_loop01");
+					charaObj = animMeron1;
+					charaName = "meron";
+					spineAnimMidori2.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_action01");
+					spineAnimMidori3.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_loop01");
 					break;
 				case 5:
-					ev1_anim1_ob = animKurimu1;
-					ev2_anim1_name = "kurimu";
-					anim_suffix = right != 2 ? "L" : "R";
-					spineAnimCream2.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_action01");
-					spineAnimCream3.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_loop01");
+					charaObj = animKurimu1;
+					charaName = "kurimu";
+					anim_suffix = leftColor != 2 ? "L" : "R";
+					spineAnimCream2.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_action01");
+					spineAnimCream3.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_loop01");
 					break;
 			}
-			dataActiveColor.SetEnableList(0, ev1_anim1_ob);
+			dataActiveColor.SetEnableList(0, charaObj);
 			// mResult is always 0..5 here, so one case above has set the object.
-			dataActiveColor.SetSpineObj(ev1_anim1_ob.GetComponent<SkeletonAnimation>());
-			spineAnimActiveColor.SetAnimName("G-1_"+ev2_anim1_name+"_"+anim_suffix+"_start");
+			dataActiveColor.SetSpineObj(charaObj.GetComponent<SkeletonAnimation>());
+			spineAnimActiveColor.SetAnimName("G-1_"+charaName+"_"+anim_suffix+"_start");
 
 			go.SendMessage("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);
 		}

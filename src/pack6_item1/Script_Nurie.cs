@@ -468,22 +468,21 @@ Debug.Log("touch["+td.phase+"]("+td.posx+","+td.posy+") => tex-pos("+texPos.x+",
         {
             float rate = 0.0f;
             Texture2D tgtTex = m_texture;
-            // Despite the names, top/left are the x/y origin and bottom/right the width/height of
-            // the sampled block; clamps keep it at least 1x1 and inside the texture.
-            int top = (int)Mathf.Clamp(m_screenTexPos[0].x, 0.0f, tgtTex.width - 2);
-            int left = (int)Mathf.Clamp(m_screenTexPos[0].y, 0.0f, tgtTex.height - 2);
-            int bottom = (int)Mathf.Clamp(m_screenTexPos[1].x - m_screenTexPos[0].x, 1.0f, tgtTex.width - 1);
-            int right = (int)Mathf.Clamp(m_screenTexPos[1].y - m_screenTexPos[0].y, 1.0f, tgtTex.height - 1);
+            // The sampled block; clamps keep it at least 1x1 and inside the texture.
+            int blockX = (int)Mathf.Clamp(m_screenTexPos[0].x, 0.0f, tgtTex.width - 2);
+            int blockY = (int)Mathf.Clamp(m_screenTexPos[0].y, 0.0f, tgtTex.height - 2);
+            int blockWidth = (int)Mathf.Clamp(m_screenTexPos[1].x - m_screenTexPos[0].x, 1.0f, tgtTex.width - 1);
+            int blockHeight = (int)Mathf.Clamp(m_screenTexPos[1].y - m_screenTexPos[0].y, 1.0f, tgtTex.height - 1);
             double rateP = 0.0;
-            Color[] tgtPix = tgtTex.GetPixels(top, left, bottom, right, 0);
-            for (int y=0; y < right; ++y) {
-                for (int x=0; x < bottom; ++x) {
-                    rateP += tgtPix[y * bottom + x].a;
+            Color[] tgtPix = tgtTex.GetPixels(blockX, blockY, blockWidth, blockHeight, 0);
+            for (int y=0; y < blockHeight; ++y) {
+                for (int x=0; x < blockWidth; ++x) {
+                    rateP += tgtPix[y * blockWidth + x].a;
                 }
             }
             // Average alpha over the block; 1 minus it is the painted fraction, because painting
             // sets alpha to 0.
-            rateP /= (double)bottom * (double)right;
+            rateP /= (double)blockWidth * (double)blockHeight;
             rate = Mathf.Clamp01((float)(1.0 - rateP));
 Debug.Log("[G-2]painted rate : " + rate + " ( @" + GetRestNum() + " )");
             return rate;

@@ -255,7 +255,7 @@ public class NextPageController : MonoBehaviour {
 		yield return null;
 
 		// 送信先へページの状態を通知
-		re.SendMessage("OnReturnSendMessage", (int)0, SendMessageOptions.DontRequireReceiver);
+		re.SendMessage("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);
 	}
 	
 	/// <summary>
@@ -291,10 +291,10 @@ public class NextPageController : MonoBehaviour {
 
 				// Maps the rate from 1..-1 to 0..1; a rate of 0 gives 0.5, putting the shadow at
 				// the texture centre.
-				float	dt = Mathf.Clamp01((-m_pgRate+1f)*0.5f);	// 0f to 1f
+				float	t = Mathf.Clamp01((-m_pgRate+1f)*0.5f);	// 0f to 1f
 
-				m_shadowObj.transform.localPosition = new Vector3(Mathf.Lerp(+w, -w, dt),
-																  Mathf.Lerp(-h, +h, dt), 000f);
+				m_shadowObj.transform.localPosition = new Vector3(Mathf.Lerp(+w, -w, t),
+																  Mathf.Lerp(-h, +h, t), 0f);
 			}
 		}
 	}

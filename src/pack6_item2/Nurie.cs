@@ -906,7 +906,7 @@ namespace pack6_item2
             ShowGuide(false, 0.0f);
 
             // 終了
-            re.SendMessage("OnReturnSendMessage", (int)0, SendMessageOptions.DontRequireReceiver);
+            re.SendMessage("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);
         }
 
 

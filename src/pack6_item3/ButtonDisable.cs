@@ -12,7 +12,7 @@ namespace pack6_item3
 			MultiTouchData disable = GetComponent<MultiTouchData>();
 			disable.nodeList[0].step = null;
 			//endに通達
-			go.SendMessage ("OnReturnSendMessage", (int)0, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage ("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -285,14 +285,14 @@ namespace pack6_item3
 			GameObject button5 = null;
 			// Picks the target colour: 0 selects the *_04 board and G sound, and 1 selects the
 			// *_02 board and the other colour.
-			int fruitsIndex = UnityEngine.Random.Range(0, 2);
+			int targetColor = UnityEngine.Random.Range(0, 2);
 			eSoundID sound = eSoundID.ID_Invalid;
 			switch (rand) {
 				case 0: {
 					// apple
-					obj_name = fruitsIndex != 0 ? "G-4_apple_02" : "G-4_apple_04";
-					sound = fruitsIndex != 0 ? eSoundID.ID_puzzle_apple_gl : eSoundID.ID_puzzle_apple_gg;
-					sprite_mes_win = fruitsIndex != 0 ? this.spriteMesAppleR : this.spriteMesAppleG;
+					obj_name = targetColor != 0 ? "G-4_apple_02" : "G-4_apple_04";
+					sound = targetColor != 0 ? eSoundID.ID_puzzle_apple_gl : eSoundID.ID_puzzle_apple_gg;
+					sprite_mes_win = targetColor != 0 ? this.spriteMesAppleR : this.spriteMesAppleG;
 					anim_fruits1 = this.animApple01;
 					anim_fruits2 = this.animApple02;
 					anim_fruits3 = this.animApple03;
@@ -315,9 +315,9 @@ namespace pack6_item3
 				}
 				case 1: {
 					// grape
-					obj_name = fruitsIndex != 0 ? "G-4_budou_02" : "G-4_budou_04";
-					sound = fruitsIndex != 0 ? eSoundID.ID_puzzle_grape_pg : eSoundID.ID_puzzle_grape_gg;
-					sprite_mes_win = fruitsIndex != 0 ? this.spriteMesGrapeP : this.spriteMesGrapeG;
+					obj_name = targetColor != 0 ? "G-4_budou_02" : "G-4_budou_04";
+					sound = targetColor != 0 ? eSoundID.ID_puzzle_grape_pg : eSoundID.ID_puzzle_grape_gg;
+					sprite_mes_win = targetColor != 0 ? this.spriteMesGrapeP : this.spriteMesGrapeG;
 					anim_fruits1 = this.animGrape01;
 					anim_fruits2 = this.animGrape02;
 					anim_fruits3 = this.animGrape03;
@@ -340,10 +340,10 @@ namespace pack6_item3
 				}
 				case 2: {
 					// persimmon
-					fruitsIndex = 1;
-					obj_name = fruitsIndex != 0 ? "G-4_kaki_02" : "G-4_kaki_04";
-					sound = fruitsIndex != 0 ? eSoundID.ID_puzzle_kaki_og : eSoundID.ID_puzzle_kaki_gg;
-					sprite_mes_win = fruitsIndex != 0 ? this.spriteMesPersimmonO : this.spriteMesPersimmonG;
+					targetColor = 1;
+					obj_name = targetColor != 0 ? "G-4_kaki_02" : "G-4_kaki_04";
+					sound = targetColor != 0 ? eSoundID.ID_puzzle_kaki_og : eSoundID.ID_puzzle_kaki_gg;
+					sprite_mes_win = targetColor != 0 ? this.spriteMesPersimmonO : this.spriteMesPersimmonG;
 					anim_fruits1 = this.animPersimmon01;
 					anim_fruits2 = this.animPersimmon02;
 					anim_fruits3 = this.animPersimmon03;
@@ -402,17 +402,17 @@ namespace pack6_item3
 			spineAnimLast7.SetAnimName(this.mTransitionEndAnimName);
 			this.mTransitionEndAnimName = end_animation_name;
 
-			// Ok and Ng names swap with fruitsIndex. For example, with fruitsIndex 1 the target is
+			// Ok and Ng names swap with targetColor. For example, with targetColor 1 the target is
 			// the R_apple look and the non-target is G_apple.
-			var sProvisionalName_1 = fruitsIndex != 0 ? sDifferentName : sFruitsName;
-			var sProvisionalName_2 = fruitsIndex != 0 ? sFruitsName : sDifferentName;
+			var sOkName = targetColor != 0 ? sDifferentName : sFruitsName;
+			var sNgName = targetColor != 0 ? sFruitsName : sDifferentName;
 			int[] r = new int[5];
 			// 1つ以上、5つ未満に設定する。
 			do {
 				this.mCount = 0;
 				for (int index = 0; index < 5; index++) {
 					r[index] = Random.Range(0, 2);
-					if (fruitsIndex == r[index]) {
+					if (targetColor == r[index]) {
 						this.mCount++;
 					}
 				}
@@ -441,11 +441,11 @@ namespace pack6_item3
 
 			// Every position shares the same character and gepu objects; only the fruit, button
 			// and per-position data differ.
-			this.setParams(fruitsIndex, r[0], sProvisionalName, sProvisionalName_1, sProvisionalName_2, "01", anim_fruits1, anim_fruits_chara, anim_fruits_gepu, button1, sWoodOnlyAnimName, dataStart2_01, spineAnimStart2_01, dataOk6_01, spineAnimOk6_01, multiTouchData1, this.mFruits[0]);
-			this.setParams(fruitsIndex, r[1], sProvisionalName, sProvisionalName_1, sProvisionalName_2, "02", anim_fruits2, anim_fruits_chara, anim_fruits_gepu, button2, sWoodOnlyAnimName, dataStart2_02, spineAnimStart2_02, dataOk6_02, spineAnimOk6_02, multiTouchData2, this.mFruits[1]);
-			this.setParams(fruitsIndex, r[2], sProvisionalName, sProvisionalName_1, sProvisionalName_2, "03", anim_fruits3, anim_fruits_chara, anim_fruits_gepu, button3, sWoodOnlyAnimName, dataStart2_03, spineAnimStart2_03, dataOk6_03, spineAnimOk6_03, multiTouchData3, this.mFruits[2]);
-			this.setParams(fruitsIndex, r[3], sProvisionalName, sProvisionalName_1, sProvisionalName_2, "04", anim_fruits4, anim_fruits_chara, anim_fruits_gepu, button4, sWoodOnlyAnimName, dataStart2_04, spineAnimStart2_04, dataOk6_04, spineAnimOk6_04, multiTouchData4, this.mFruits[3]);
-			this.setParams(fruitsIndex, r[4], sProvisionalName, sProvisionalName_1, sProvisionalName_2, "05", anim_fruits5, anim_fruits_chara, anim_fruits_gepu, button5, sWoodOnlyAnimName, dataStart2_05, spineAnimStart2_05, dataOk6_05, spineAnimOk6_05, multiTouchData5, this.mFruits[4]);
+			this.setParams(targetColor, r[0], sProvisionalName, sOkName, sNgName, "01", anim_fruits1, anim_fruits_chara, anim_fruits_gepu, button1, sWoodOnlyAnimName, dataStart2_01, spineAnimStart2_01, dataOk6_01, spineAnimOk6_01, multiTouchData1, this.mFruits[0]);
+			this.setParams(targetColor, r[1], sProvisionalName, sOkName, sNgName, "02", anim_fruits2, anim_fruits_chara, anim_fruits_gepu, button2, sWoodOnlyAnimName, dataStart2_02, spineAnimStart2_02, dataOk6_02, spineAnimOk6_02, multiTouchData2, this.mFruits[1]);
+			this.setParams(targetColor, r[2], sProvisionalName, sOkName, sNgName, "03", anim_fruits3, anim_fruits_chara, anim_fruits_gepu, button3, sWoodOnlyAnimName, dataStart2_03, spineAnimStart2_03, dataOk6_03, spineAnimOk6_03, multiTouchData3, this.mFruits[2]);
+			this.setParams(targetColor, r[3], sProvisionalName, sOkName, sNgName, "04", anim_fruits4, anim_fruits_chara, anim_fruits_gepu, button4, sWoodOnlyAnimName, dataStart2_04, spineAnimStart2_04, dataOk6_04, spineAnimOk6_04, multiTouchData4, this.mFruits[3]);
+			this.setParams(targetColor, r[4], sProvisionalName, sOkName, sNgName, "05", anim_fruits5, anim_fruits_chara, anim_fruits_gepu, button5, sWoodOnlyAnimName, dataStart2_05, spineAnimStart2_05, dataOk6_05, spineAnimOk6_05, multiTouchData5, this.mFruits[4]);
 			
 			this.setParams2(this.mFruits[0], r, anim_fruits1, anim_fruits2, anim_fruits3, anim_fruits4, anim_fruits5, sFruitsName, sDifferentName);
 			this.setParams2(this.mFruits[1], r, anim_fruits1, anim_fruits2, anim_fruits3, anim_fruits4, anim_fruits5, sFruitsName, sDifferentName);

@@ -293,7 +293,7 @@ public class StartUp : MonoBehaviour {
 
    		// Reports back to the caller once all steps and animations are set; a missing receiver is
    		// ignored.
-   		go.SendMessage("OnReturnSendMessage", (int)0, SendMessageOptions.DontRequireReceiver);
+   		go.SendMessage("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);
 
 	}
 

@@ -252,22 +252,22 @@ namespace pack6_item6
 		private void SetPanel(GameObject go)
 		{
 			//直近3問と重複しないように問題を出す
-			int ans = Random.Range(0, 9);
+			int selectQ = Random.Range(0, 9);
 			// Three of the nine values are excluded, so each draw succeeds with chance 6/9.
-			while((ans == mPrevQ1) || (ans == mPrevQ2) || (ans == mPrevQ3))
+			while((selectQ == mPrevQ1) || (selectQ == mPrevQ2) || (selectQ == mPrevQ3))
 			{
-				ans = Random.Range(0, 9);
+				selectQ = Random.Range(0, 9);
 			}
 			mPrevQ3 = mPrevQ2;
 			mPrevQ2 = mPrevQ1;
-			mPrevQ1 = ans;
+			mPrevQ1 = selectQ;
 
 			GameObject seikaiAnim = null;
 			string qname = null;
 			eSoundID soundId = eSoundID.ID_Invalid;
 			GameObject seikai = null;
 
-			switch(ans)
+			switch(selectQ)
 			{
 			case 0:
 				seikaiAnim = animAnpan;
@@ -366,7 +366,7 @@ namespace pack6_item6
 			COLORS[] colors = new COLORS[4];
 			for(int i = 0; i < 4; i++)
 			{
-				colors[i] = choices[ans, i];
+				colors[i] = choices[selectQ, i];
 			}
 			// Read before shuffling, since the shuffle moves the right colour to an unknown
 			// button.

@@ -186,7 +186,7 @@ public class StartUp : MonoBehaviour {
 		}
 
 
-   		go.SendMessage("OnReturnSendMessage", (int)0, SendMessageOptions.DontRequireReceiver);
+   		go.SendMessage("OnReturnSendMessage", 0, SendMessageOptions.DontRequireReceiver);
 
 	}
 
