@@ -15,15 +15,15 @@ public class FavoriteDetailPart : PartBase
     public override IEnumerator OnLoad()
     {
         Debug.Log("FavoriteDetailPart:OnLoad()");
-        List<GlobalGameData.FavoriteItemData> m_FavoriteList = GlobalGameData.Instance.GetFavoriteList();
+        List<GlobalGameData.FavoriteItemData> favoriteList = GlobalGameData.Instance.GetFavoriteList();
 
         yield return StartCoroutine(LoadObjectAsync("Prefabs/FavoriteDetail/" + "SoundData",               typeof(GameObject)));
         yield return StartCoroutine(LoadObjectAsync("Prefabs/FavoriteDetail/" + "FavoriteDetailUIPanel",   typeof(GameObject)));
         yield return StartCoroutine(LoadObjectAsync("Prefabs/Dialog/" + "DialogBase_Panel",                 typeof(GameObject)));
 
         m_uiAtlas = new Dictionary<string, UIAtlas>();
-        for (int i=0; i<m_FavoriteList.Count; i++) {
-            GamePackData gpd = GlobalGameData.Instance.GetGamePackData(m_FavoriteList[i].gpType);
+        for (int i=0; i<favoriteList.Count; i++) {
+            GamePackData gpd = GlobalGameData.Instance.GetGamePackData(favoriteList[i].gpType);
             if (gpd == null) continue;
             // Several favorites can share a pack, so each atlas path is loaded only once.
             if (m_uiAtlas.ContainsKey(gpd.uiAtlasPath)) continue;
@@ -38,18 +38,18 @@ public class FavoriteDetailPart : PartBase
     public override void OnSetup()
     {
         Debug.Log("FavoriteDetailPart:OnSetup()");
-        // The instantiate indices follow load order: 0 sound, 2 dialog, 1 panel.
-        GameObject goSnd = InstantiateObject(0);
+        // The instantiate indices follow load order: sound, dialog, panel.
+        GameObject goSnd = InstantiateObject((int)IDParts.SOUND);
         SoundData   sd    = goSnd.GetComponent<SoundData>();
         sd.SettingSoundData(eSoundPart.Part_0);
 
         // The dialog is created and initialised before the panel, because the panel is given the
         // dialog and the atlases before its Init.
-        GameObject goDlg = InstantiateObject(2);
+        GameObject goDlg = InstantiateObject((int)IDParts.DIALOG);
         m_dlgBase = goDlg.GetComponent<DialogYesNo>();
         m_dlgBase.Init();
 
-        GameObject go = InstantiateObject(1);
+        GameObject go = InstantiateObject((int)IDParts.PANEL);
         m_fdr = go.GetComponent<FavoriteDetailRoot>();
         m_fdr.uiAtlas   = m_uiAtlas;
         m_fdr.dlgBase   = m_dlgBase;

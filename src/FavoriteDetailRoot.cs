@@ -58,11 +58,11 @@ public class FavoriteDetailRoot : MonoBehaviour
             m_pageSpr[i].sprFrame.gameObject.SetActive(true);
 
             GamePackData gpd = GlobalGameData.Instance.GetGamePackData(m_FavoriteList[i].gpType);
-            UIAtlas UIAtlas = null;
+            UIAtlas atlas = null;
             // A favorite whose atlas was not loaded keeps its frame and delete button but shows no
             // icon or name.
-            if (m_uiAtlas.TryGetValue(gpd.uiAtlasPath, out UIAtlas)) {
-                m_pageSpr[i].sprIcon.atlas          = UIAtlas;
+            if (m_uiAtlas.TryGetValue(gpd.uiAtlasPath, out atlas)) {
+                m_pageSpr[i].sprIcon.atlas          = atlas;
                 m_pageSpr[i].sprIcon.spriteName     = gpd.item[m_FavoriteList[i].itemIndex].favoriteIconSprName;
                 m_pageSpr[i].lblName1.gameObject.SetActive(true);
                 m_pageSpr[i].lblName1.text          = "[b]"+ gpd.strPackName +"[/b]";

@@ -16,10 +16,10 @@ public class ForParentPart : PartBase
     public override void OnSetup()
     {
         Debug.Log("ForParentPart:OnSetup()");
-        GameObject goSnd = InstantiateObject(0);
+        GameObject goSnd = InstantiateObject((int)IDParts.SOUND);
         SoundData   sd    = goSnd.GetComponent<SoundData>();
         sd.SettingSoundData(eSoundPart.Part_0);
-        InstantiateObject(1);
+        InstantiateObject((int)IDParts.PANEL);
 
         if (!SoundControl.Instance.IsPlay_SoundID(eSoundType.BGM, eSoundPart.Part_Common, eSoundID.ID_0)) {
             SoundControl.Instance.Play(eSoundType.BGM, eSoundPart.Part_Common, eSoundID.ID_0);

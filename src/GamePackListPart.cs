@@ -44,18 +44,18 @@ public class GamePackListPart : PartBase
 		GameObject							obj;
 		SoundData							sd;
 		// サウンドデータ
-		obj									= InstantiateObject(0);
+		obj									= InstantiateObject((int)IDParts.SOUND);
 		sd									= obj.GetComponent<SoundData>();
 		sd.SettingSoundData(eSoundPart.Part_0);
 
 		// GamePackListRoot
-		obj									= InstantiateObject(1);
+		obj									= InstantiateObject((int)IDParts.PANEL);
 		m_gplr								= obj.GetComponent<GamePackListRoot>();
 		m_gplr.packList						= GlobalGameData.Instance.GetGamePackDataList(GlobalGameData.GPDList_SortType.GamePackAllList);
 		m_gplr.Init();
 
 		// DialogYesNo
-		obj									= InstantiateObject(2);
+		obj									= InstantiateObject((int)IDParts.DIALOG);
 		m_dlgBase							= obj.GetComponent<DialogYesNo>();
 		m_dlgBase.Init();
 
@@ -172,7 +172,7 @@ public class GamePackListPart : PartBase
 						GAnalytics.LogEvent_Click(GAnalytics.ClickType.GCL, gptype);
 
 						// Unlocked packs start a random item in the range 0 to item.Length-1.
-						// Locked packs go to the shop, and "Shop_Back" 8 records the screen to
+						// Locked packs go to the shop, and "Shop_Back" GamePackList records the screen to
 						// return to.
 						if (gpd.chargeFlag)
 						{
@@ -187,7 +187,7 @@ public class GamePackListPart : PartBase
 						else
 						{
 							// ショップへ
-							GlobalGameData.Instance.SetWorkParamInt("Shop_Back", 8);
+							GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)ePart.GamePackList);
 							GlobalGameData.Instance.SetWorkParamInt("Shop_GamePack_Type", (int)gptype);
 							PartControl.Instance.nextPart(ePart.ShopList);
 						}

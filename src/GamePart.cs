@@ -212,7 +212,7 @@ public class GamePart : PartBase
 			}
 		}
 
-		((GameObject)(m_btnNextAction.gameObject)).SetActive(false);
+		m_btnNextAction.gameObject.SetActive(false);
 
 		// The hidden button is moved 1000 units up instead of being deactivated; the same pattern
 		// is used wherever the favourite state changes.
@@ -345,9 +345,9 @@ public class GamePart : PartBase
 					}
 					else
 					{
-						// Shop_Back 10 is what this screen passes as the return target to the shop
+						// Shop_Back GameMain is what this screen passes as the return target to the shop
 						// list.
-						GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)10);
+						GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)ePart.GameMain);
 						GlobalGameData.Instance.SetWorkParamInt("Shop_GamePack_Type", (int)m_gpt);
 						PartControl.Instance.nextPart(ePart.ShopList);
 					}
@@ -355,7 +355,7 @@ public class GamePart : PartBase
 				else
 				{
 					SoundControl.Instance.Play(eSoundType.SE, eSoundPart.Part_Common, eSoundID.ID_0);
-					GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)10);
+					GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)ePart.GameMain);
 					GlobalGameData.Instance.SetWorkParamInt("Shop_GamePack_Type", (int)m_gpt);
 					PartControl.Instance.nextPart(ePart.ShopList);
 				}
@@ -363,7 +363,7 @@ public class GamePart : PartBase
 			
 			case "BtnNextAction":
 				{
-					((GameObject)(m_btnNextAction.gameObject)).SetActive(false);
+					m_btnNextAction.gameObject.SetActive(false);
 
 					ChangeGameAction(m_gpt, m_gpItemIndex, false);
 					break;
@@ -535,7 +535,7 @@ public class GamePart : PartBase
 				}
 				else
 				{
-					GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)10);
+					GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)ePart.GameMain);
 					GlobalGameData.Instance.SetWorkParamInt("Shop_GamePack_Type", (int)m_gpt);
 					PartControl.Instance.nextPart(ePart.ShopList);
 				}
@@ -576,7 +576,7 @@ public class GamePart : PartBase
 			WebViewController.Instance.CloseWebView();
 
 			// ショップ詳細パートへ遷移
-			GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)1);
+			GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)ePart.Title);
 			GlobalGameData.Instance.SetWorkParamInt("Shop_GamePack_Type", (int)selectPack);
 			PartControl.Instance.nextPart(ePart.ShopDetail);
 		}
@@ -870,7 +870,7 @@ public class GamePart : PartBase
 
 			if (m_sprBG2 != null)
 			{
-				((GameObject)(m_sprBG2.gameObject)).SetActive(false);
+				m_sprBG2.gameObject.SetActive(false);
 			}
 
 			ActionController acOld = m_actionList[0];

@@ -709,14 +709,13 @@ public class GlobalGameData : MonoBehaviour
 	}
 	public static DateTime LoadOshiraseViewDate()
 	{
-		string iRes = PlayerPrefs.GetString(PREF_KEY_OSHIRASE_VIEWDATE, string.Empty);
-		if (string.IsNullOrEmpty(iRes))
+		string strData = PlayerPrefs.GetString(PREF_KEY_OSHIRASE_VIEWDATE, string.Empty);
+		if (string.IsNullOrEmpty(strData))
 		{
 			// Null means the view date was never saved.
 			return null;
 		}
-		DateTime date = new DateTime(iRes);
-		return date;
+		return new DateTime(strData);
 	}
 	public static void SaveOshiraseViewDate()
 	{
@@ -725,13 +724,12 @@ public class GlobalGameData : MonoBehaviour
 	}
 	public static DateTime LoadOshiraseListViewDate()
 	{
-		string iRes = PlayerPrefs.GetString(PREF_KEY_OSHIRASE_LIST_VIEWDATE, string.Empty);
-		if (string.IsNullOrEmpty(iRes))
+		string strData = PlayerPrefs.GetString(PREF_KEY_OSHIRASE_LIST_VIEWDATE, string.Empty);
+		if (string.IsNullOrEmpty(strData))
 		{
 			return null;
 		}
-		DateTime date = new DateTime(iRes);
-		return date;
+		return new DateTime(strData);
 	}
 	public static void SaveOshiraseListViewDate()
 	{
@@ -762,13 +760,12 @@ public class GlobalGameData : MonoBehaviour
 	//--------------------
 	public static Json_GamePackListData LoadJsonData()
 	{
-		string iRes = PlayerPrefs.GetString(PREF_KEY_JSONDATA, string.Empty);
-		if (string.IsNullOrEmpty(iRes))
+		string strData = PlayerPrefs.GetString(PREF_KEY_JSONDATA, string.Empty);
+		if (string.IsNullOrEmpty(strData))
 		{
 			return null;
 		}
-		Json_GamePackListData jd = JsonData.ToData<Json_GamePackListData>(iRes);
-		return jd;
+		return JsonData.ToData<Json_GamePackListData>(strData);
 	}
 	public static void SaveJsonData(Json_GamePackListData jd)
 	{

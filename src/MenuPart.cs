@@ -18,10 +18,10 @@ public class MenuPart : PartBase {
 	public override void OnSetup()
 	{
 		Debug.Log("MenuPart:OnSetup()");
-		GameObject akdata = InstantiateObject(0);
+		GameObject akdata = InstantiateObject((int)IDParts.SOUND);
 		SoundData asd = akdata.GetComponent<SoundData>();
 		asd.SettingSoundData(eSoundPart.Part_0);
-		InstantiateObject(1);
+		InstantiateObject((int)IDParts.PANEL);
 		// Common BGM is started only if not already playing, so it carries on without restarting
 		// when coming from another screen.
 		if (!SoundControl.Instance.IsPlay_SoundID(eSoundType.BGM, eSoundPart.Part_Common, eSoundID.ID_0)) {

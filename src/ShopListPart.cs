@@ -231,7 +231,7 @@ public class ShopListPart : PartBase
 						GAnalytics.LogEvent_Click(GAnalytics.ClickType.GC,gptype, gpdata.item[itemIndex].strItemName);
 						GlobalGameData.Instance.SetWorkParamInt("Select_Favorite_Flag", 0);
 						GlobalGameData.Instance.SetWorkParamInt("Select_GamePack_Type", (int)gptype);
-						GlobalGameData.Instance.SetWorkParamInt("Select_GamePack_Item", (int)itemIndex);
+						GlobalGameData.Instance.SetWorkParamInt("Select_GamePack_Item", itemIndex);
 						PartControl.Instance.nextPart(ePart.GameMain);
 					}
 					else

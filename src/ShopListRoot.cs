@@ -570,26 +570,26 @@ public class ShopListRoot : MonoBehaviour {
 
 			bool moveFlag = (slCount > 0)?false:true;
 			int moveDir = 0;
-			int num = m_pageIndex;
+			int nextPageIndex = m_pageIndex;
 
 			// A swipe counts as a page turn once the clip offset passes 1.5% of the page width.
 			// For example, with m_pageMoveX = 640 the threshold is 9.6 units either way; anything
 			// smaller springs back to the same page.
 			if( m_scrollview.clipOffset.x <= -m_pageMoveX * 0.015f ){
 				moveDir = -1;
-				num = num - 1;
+				nextPageIndex = nextPageIndex - 1;
 			}
 			if( m_scrollview.clipOffset.x >= m_pageMoveX * 0.015f ){
 				moveDir = 1;
-				num = num + 1;
+				nextPageIndex = nextPageIndex + 1;
 			}
 
 			//不正値チェック
-			if( num >= m_pageMax ){
-				num -= m_pageMax;
+			if( nextPageIndex >= m_pageMax ){
+				nextPageIndex -= m_pageMax;
 			}
-			if( num < 0 ){
-				num += m_pageMax;
+			if( nextPageIndex < 0 ){
+				nextPageIndex += m_pageMax;
 			}
 
 			if( moveFlag ){
@@ -613,7 +613,7 @@ public class ShopListRoot : MonoBehaviour {
 
 					//ページめくり演出完了
 					if ( (mx - 3.0f) <= m_scrollview.clipOffset.x && m_scrollview.clipOffset.x <= (mx + 3.0f) ){
-						m_pageIndex = num;
+						m_pageIndex = nextPageIndex;
 
 						m_scrollview.transform.localPosition = new Vector3( 0.0f, m_scrollview.transform.localPosition.y, m_scrollview.transform.localPosition.z );
 						m_scrollview.clipOffset = new Vector2( 0f, m_scrollview.clipOffset.y );
