@@ -41,7 +41,7 @@ public class DialogControl : MonoBehaviour
 			// An out-of-range index is logged but not stopped, so the lookup below then throws.
 			Debug.LogError ("DialogControl:指定されたインデックス["+index+"]は不正です.");
 		}
-		// Position follows the dictionary's key order, which the shown code does not fix.
+		// Position follows the dictionary's key order, which Dictionary does not guarantee.
 		int[] keys = new int[m_activeDialogList.Count];
 		m_activeDialogList.Keys.CopyTo (keys, 0);
 		return m_activeDialogList [keys [index]];

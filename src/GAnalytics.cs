@@ -73,11 +73,11 @@ public class GAnalytics : MonoBehaviour {
     public static void LogEvent_StartGame(GamePackType type, int itemIndex) {
     }
 
-    public static void LogEvent_Click(string str1, string str2) {
-        GoogleAnalyticsV4.instance.LogEvent (str1, "onclick", str2, 1);
+    public static void LogEvent_Click(string category, string label) {
+        GoogleAnalyticsV4.instance.LogEvent (category, "onclick", label, 1);
     }
-    public static void LogEvent_View(string str1, string str2) {
-        GoogleAnalyticsV4.instance.LogEvent (str1, "view", str2, 1);
+    public static void LogEvent_View(string category, string label) {
+        GoogleAnalyticsV4.instance.LogEvent (category, "view", label, 1);
     }
 
     public static void LogEvent_Game(string strAction, string strLabel, long num) {
@@ -154,11 +154,11 @@ public class GAnalytics : MonoBehaviour {
             return;
         }
 
-				GamePackData q = GlobalGameData.Instance.GetGamePackData(type);
-        if (q == null) {
+        GamePackData gpd = GlobalGameData.Instance.GetGamePackData(type);
+        if (gpd == null) {
             return;
         }
-				int salesPrice =  q.GetGamePackPrice (System.DateTime.Now);
+        int salesPrice =  gpd.GetGamePackPrice (System.DateTime.Now);
         float returnPrice = Mathf.Floor((float)salesPrice * returnRate);
         string[] gtm;
         if (m_lcList.TryGetValue(type, out gtm)) {

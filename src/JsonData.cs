@@ -122,7 +122,7 @@ public class JsonData : MonoBehaviour {
         return data;
     }
 
-    public static string ToJson<Type>(Type data, bool pretty) {
+    public static string ToJson<T>(T data, bool pretty) {
         if (data is Json_GamePackListData) {
             MethodInfo      method = typeof(Json_GamePackListData).GetMethod ("UpdateJson", new System.Type[]{ });
             method.Invoke (data, new object[]{ });
@@ -144,7 +144,7 @@ public class JsonData : MonoBehaviour {
         return json;
     }
 
-    public static void SaveEditFile<Type>(Type data) {
+    public static void SaveEditFile<T>(T data) {
         string      json = JsonData.ToJson (data, true);
         Debug.Log ("<<Edit:[Save]JSON-TEXT>>\n" + json);
 

@@ -339,7 +339,7 @@ public class NetworkController : MonoBehaviour
 
 				float time = 0.0f;
 				while (cached == false) {
-					if (time >= 3.0f) {
+					if (time >= AssetBundleController.CACHED_TIMEOUT_SEC) {
 						break;
 					}
 					yield return new WaitForSeconds(0.5f);

@@ -155,7 +155,7 @@ public class WebViewController : MonoBehaviour
 		m_uwv.OnLoadBegin                       += OnLoadBegin;
 		// Equal insets on opposite sides centre the view. Example: a 1280x720 screen and a 960x600
 		// view give 60 at top and bottom and 160 at left and right.
-		m_uwv.insets                            = new UniWebViewEdgeInsets(((int)h - (int)height) / 2, ((int)w - (int)width) / 2, ((int)h - (int)height) / 2, ((int)w - (int)width) / 2);
+		m_uwv.insets                            = new UniWebViewEdgeInsets((h - height) / 2, (w - width) / 2, (h - height) / 2, (w - width) / 2);
 
         // The cache is cleared before every load, so each open fetches the page fresh.
         m_uwv.CleanCache();
