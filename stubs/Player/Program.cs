@@ -51,17 +51,17 @@ public static class Program
 	// Runs one command; true when its effects are to be settled and reported.
 	static bool Command(string line)
 	{
-		string[] a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		if (a.Length == 0) {
+		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) {
 			return false;
 		}
 		float x, y, x2, y2;
-		switch (a[0]) {
+		switch (words[0]) {
 		case "tap":
 		case "hold":
-			string name = line.Substring(a[0].Length).Trim();
+			string name = line.Substring(words[0].Length).Trim();
 			float sec = Dt;
-			if (a[0] == "hold") {
+			if (words[0] == "hold") {
 				int i = name.LastIndexOf(' ');
 				if (i < 0 || !Num(name.Substring(i + 1), out sec)) {
 					return Usage("hold <name or path> <seconds>");
@@ -87,7 +87,7 @@ public static class Program
 			Host.TouchUp();
 			return true;
 		case "touch":
-			if (a.Length != 3 || !Num(a[1], out x) || !Num(a[2], out y)) {
+			if (words.Length != 3 || !Num(words[1], out x) || !Num(words[2], out y)) {
 				return Usage("touch <x> <y>");
 			}
 			Host.TouchDown(new Vector2(x, y));
@@ -95,7 +95,7 @@ public static class Program
 			Host.TouchUp();
 			return true;
 		case "drag":
-			if (a.Length != 5 || !Num(a[1], out x) || !Num(a[2], out y) || !Num(a[3], out x2) || !Num(a[4], out y2)) {
+			if (words.Length != 5 || !Num(words[1], out x) || !Num(words[2], out y) || !Num(words[3], out x2) || !Num(words[4], out y2)) {
 				return Usage("drag <x1> <y1> <x2> <y2>");
 			}
 			Host.TouchDown(new Vector2(x, y));
@@ -113,13 +113,13 @@ public static class Program
 			}
 			return true;
 		case "link":
-			if (a.Length != 2) {
+			if (words.Length != 2) {
 				return Usage("link <url>");
 			}
-			UniWebView.FollowLink(a[1]);
+			UniWebView.FollowLink(words[1]);
 			return true;
 		case "wait":
-			if (a.Length != 2 || !Num(a[1], out x)) {
+			if (words.Length != 2 || !Num(words[1], out x)) {
 				return Usage("wait <seconds>");
 			}
 			Frames(x);
