@@ -294,24 +294,18 @@ public class AssetBundleController : MonoBehaviour {
         return 0;
     }
 
-    private bool m_isDownloadProcess = false;
-
     /// <summary>
     /// アセットバンドルのダウンロード
     /// </summary>
     public IEnumerator Download(AssetBundleID id) {
-        this.m_isDownloadProcess = true;
-
         AssetBundleController.ABInfo info = GetABInfoFromID(id);
         if (info.id == AssetBundleID.None) {
-            this.m_isDownloadProcess = false;
             yield break;
         }
         string   url = info.url;
         int      version = info.ver;
         int dataIndex = GetDataIndexFromID(id);
         if (dataIndex < 0) {
-            this.m_isDownloadProcess = false;
             yield break;
         }
 
@@ -408,7 +402,6 @@ public class AssetBundleController : MonoBehaviour {
             GAnalytics.LogDownloading(id, (long)ts.TotalMilliseconds, errorFlag);
         }
 
-        this.m_isDownloadProcess = false;
     }
 
     /// <summary>
