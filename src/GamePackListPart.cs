@@ -172,8 +172,8 @@ public class GamePackListPart : PartBase
 						GAnalytics.LogEvent_Click(GAnalytics.ClickType.GCL, gptype);
 
 						// Unlocked packs start a random item in the range 0 to item.Length-1.
-						// Locked packs go to the shop, and "Shop_Back" GamePackList records the screen to
-						// return to.
+						// Locked packs go to the shop, and "Shop_Back" GamePackList records the
+						// screen to return to.
 						if (gpd.chargeFlag)
 						{
 							// ゲームスタートへ

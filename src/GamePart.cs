@@ -345,8 +345,8 @@ public class GamePart : PartBase
 					}
 					else
 					{
-						// Shop_Back GameMain is what this screen passes as the return target to the shop
-						// list.
+						// Shop_Back GameMain is what this screen passes as the return target to the
+						// shop list.
 						GlobalGameData.Instance.SetWorkParamInt("Shop_Back", (int)ePart.GameMain);
 						GlobalGameData.Instance.SetWorkParamInt("Shop_GamePack_Type", (int)m_gpt);
 						PartControl.Instance.nextPart(ePart.ShopList);

@@ -189,13 +189,18 @@ public sealed class Play : IDisposable
 	/// <summary>A field of the object, public or not.</summary>
 	public static T Field<T>(object o, string name)
 	{
-		return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+		return (T)FieldInfo(o, name).GetValue(o);
 	}
 
 	/// <summary>Sets a field of the object, as a prefab leaving it at that value would.</summary>
 	public static void SetField(object o, string name, object value)
 	{
-		o.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(o, value);
+		FieldInfo(o, name).SetValue(o, value);
+	}
+
+	static System.Reflection.FieldInfo FieldInfo(object o, string name)
+	{
+		return o.GetType().GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 	}
 
 	/// <summary>The number shown by digit sprites (..._0 to ..._9), lowest digit first; hidden or missing digits are left out.</summary>
